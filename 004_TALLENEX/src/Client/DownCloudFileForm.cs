@@ -1,0 +1,263 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using DSkin.Forms;
+using TALLENEX.Logic;
+using Aliyun.OSS;
+using DSkin;
+using DSkin.Controls;
+using DSkin.Common;
+using System.Threading;
+using System.IO;
+using System.Timers;
+using TALLENEX.Client.Properties;
+
+namespace TALLENEX.Client
+{
+    /// <summary>
+    /// 云盘文件下载
+    /// </summary>
+    public partial class DownCloudFileForm : DSkinForm
+    {
+        /// <summary>
+        /// 需要下载的文件编号
+        /// </summary>
+        private List<Guid> backupid;
+        /// <summary>
+        /// 需要下载的备份文件
+        /// </summary>
+        private List<BackUpInfo> backup_items;
+        /// <summary>
+        /// 下载目录
+        /// </summary>
+        private string save_path;
+        /// <summary>
+        /// 是否下载完成
+        /// </summary>
+        private bool isDownloaded;
+        /// <summary>
+        /// 当前正在下载的备份文件信息
+        /// </summary>
+        private BackUpInfo now_down_back;
+        /// <summary>
+        /// 当前正在下载的文件路径
+        /// </summary>
+        private string now_download_file_path;
+        /// <summary>
+        /// 计时器
+        /// </summary>
+        System.Timers.Timer timer;
+        /// <summary>
+        /// 云盘文件下载
+        /// </summary>
+        /// <param name="backupid">需要下载的文件编号</param>
+        /// <param name="filepath">下载目录</param>
+        public DownCloudFileForm(List<Guid> backupid, string filepath)
+        {
+            InitializeComponent();
+            this.backupid = backupid;
+            // Appending a trailing backslash lets later code build file paths by plain
+            // concatenation of this folder and a file name.
+            this.save_path = filepath.EndsWith("\\") ? filepath : filepath + "\\";
+            timer = new System.Timers.Timer();
+        }
+
+        private void DownCloudFileForm_Load(object sender, EventArgs e)
+        {
+            //获取OSS配置信息
+            var backUpConfig = LiteDbHelper.GetBackUpConfig();
+            var okey = TALLENEX.Client.Properties.Resources.OKey;
+            var osecert = TALLENEX.Client.Properties.Resources.OSecert; 
+            //查询下载的文件信息
+            backup_items = LiteDbHelper.GetBackUpInfoById(backupid).OrderByDescending(c => c.CreateTime).ToList();
+            foreach (var itme in backup_items)
+            {
+                DSkinLabel title = new DSkinLabel();
+                // Controls are named from the OSSName plus a suffix so the download thread and the
+                // timer can find them later with Controls.Find.
+                title.Name = itme.OSSName+"_name";
+                title.Text = itme.OSSName.Replace(".tallenex", ".bak") + "　下载进度:";
+                title.Margin = new Padding(3, 8, 0, 3);
+                down_panel.Controls.Add(title);
+                DSkinProgressBar pross = new DSkinProgressBar();
+                pross.Name = itme.OSSName+"_pross";
+                pross.BackColor = System.Drawing.Color.White;
+                pross.Borders.AllColor = System.Drawing.Color.Silver;
+                pross.Borders.AllWidth = 1;
+                pross.ForeColors = new System.Drawing.Color[] {
+            System.Drawing.Color.LimeGreen};
+                pross.Size = new System.Drawing.Size(430, 12);
+                //获取下载文件大小（这使用下载文件的大小作为进度条的最大值了）
+                OssObject ossObject = OSSHelper.GetObject(backUpConfig.EndPointHost, backUpConfig.BucketName, okey, osecert, itme.OSSName);
+                if (ossObject != null)
+                {
+                    // The object length serves both as the bar's Maximum and, saved in
+                    // OSSPutCount, as the divisor for the percentage. Convert.ToInt32 throws for
+                    // lengths above int.MaxValue.
+                    pross.Maximum = Convert.ToInt32(ossObject.ContentLength);
+                    itme.OSSPutCount = Convert.ToInt32(ossObject.ContentLength);//将长度保存起来，程序可后做随便用
+                }
+                else {
+                    // When the object cannot be fetched, OSSPutCount keeps whatever value it
+                    // already had and the bar has no range.
+                    pross.Maximum = 0;
+                }
+                
+                down_panel.Controls.Add(pross);
+            }
+            // This fixed-height label is added after the last progress bar and holds no text.
+            DSkinLabel des = new DSkinLabel();
+            des.Name = "temp_lab";
+            des.AutoSize = false;
+            des.Height = 10;
+            des.Margin = new Padding(3, 8, 0, 3);
+            down_panel.Controls.Add(des);
+            //启动计时器
+            timer.Interval = 3000;
+            timer.Elapsed += Timer_Elapsed;
+            timer.Start();
+            //启动一个线程进行下载
+            Thread th = new Thread(() => {
+                try
+                {
+                    var backUpConfig1 = LiteDbHelper.GetBackUpConfig();
+                    foreach (var itme in backup_items)
+                    {
+                        // These fields are shared with the timer callback, so they must be set
+                        // before the download starts for progress to follow the current file.
+                        now_down_back = itme;
+                        now_download_file_path = save_path + itme.OSSName.Replace(".tallenex", ".bak");
+                        // Any earlier local copy is removed before downloading. If the delete
+                        // fails, the error is ignored and the download still goes ahead.
+                        if (File.Exists(now_download_file_path)) {
+                            try
+                            {
+                                File.Delete(now_download_file_path);
+                            }
+                            catch (Exception ex)
+                            {
+
+                            }
+                        }
+                        var result = OSSHelper.DownloadObject(backUpConfig1.EndPointHost, backUpConfig1.BucketName, okey, osecert, itme.OSSName,save_path + itme.OSSName.Replace(".tallenex",".bak"));
+                        if (result == "ok")
+                        {
+                            // Controls belong to the UI thread, so every update from this thread
+                            // goes through Invoke.
+                            this.Invoke(new Action(() => {
+                                var lab_bak = down_panel.Controls.Find(now_down_back.OSSName+"_name",true);
+                                if (lab_bak.Count() > 0) {
+                                    (lab_bak[0] as DSkinLabel).Text = now_down_back.OSSName.Replace(".tallenex", ".bak") + "　下载完成";
+                                    var pross = down_panel.Controls.Find(now_down_back.OSSName+"_pross",true)[0] as DSkinProgressBar;
+                                    pross.Value = Convert.ToInt32( now_down_back.OSSPutCount);
+                                    pross.Refresh();
+                                }
+                            }));
+                            
+                        } else {
+                            this.Invoke(new Action(() => {
+                                var lab_bak = down_panel.Controls.Find(now_down_back.OSSName + "_name", true);
+                                if (lab_bak.Count() > 0) {
+                                    (lab_bak[0] as DSkinLabel).Text = now_down_back.OSSName.Replace(".tallenex", ".bak") + "　下载失败";
+                                }
+                            }));
+                            
+                        }
+
+                    }
+                    // The flag must be set before Close is called; otherwise FormClosing would
+                    // cancel the close and only hide the form.
+                    isDownloaded = true;
+                    this.Invoke(new Action(() => {
+                        MessageBox.Show("全部下载完成", "", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
+                        this.Close();
+                    }));
+                }
+                catch (Exception ex)
+                {
+                    // The flag is also set on failure so that the form can still be closed
+                    // afterwards.
+                    isDownloaded = true;
+                }
+            });
+            // As a background thread, it does not keep the process alive once the application
+            // exits.
+            th.IsBackground = true;
+            th.Start();
+        }
+
+        /// <summary>
+        /// Runs on a thread-pool thread every 3000 ms. It reads the fields the download thread
+        /// writes, so it always shows whichever file is current at that moment. It does nothing
+        /// until that file's ".tmp" file exists.
+        /// </summary>
+        private void Timer_Elapsed(object sender, ElapsedEventArgs e)
+        {
+            //执行更新进度
+            
+            if (File.Exists(now_download_file_path + ".tmp"))
+            {
+                FileInfo file = new FileInfo(now_download_file_path + ".tmp");
+                file.Refresh();
+                // Exceptions raised while updating the display are swallowed, so a failed tick
+                // leaves the old text in place until the next tick.
+                try
+                {
+                    base.Invoke(new Action(() => {
+                        var lab_name = down_panel.Controls.Find(now_down_back.OSSName + "_name", true);
+                        if (lab_name.Count() > 0)
+                        {
+                            // Fraction of the file received, taken from the size of the ".tmp"
+                            // file over the length read at load. For example, 5,242,880 of
+                            // 10,485,760 bytes gives 0.5, which is shown as 50.00%.
+                            decimal a = (decimal)file.Length * 1.0m / ((decimal)now_down_back.OSSPutCount * 1.0m);
+                            decimal b = Math.Round(a, 4) * 100;
+                            (lab_name[0] as DSkinLabel).Text = now_down_back.OSSName.Replace(".tallenex", ".bak") + "　下载进度：" + b.ToString("0.00") + "%";
+                            var pross = down_panel.Controls.Find(now_down_back.OSSName + "_pross", true)[0] as DSkinProgressBar;
+                            // The bar's Maximum was set to the full object length, so the byte
+                            // count on disk can be used directly as the bar's Value.
+                            pross.Value = Convert.ToInt32(file.Length);
+                            pross.Refresh();
+                        }
+                    }));
+                }
+                catch (Exception ex)
+                {
+
+                }
+            }
+        }
+
+        private void DownCloudFileForm_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            // Until every download has finished, closing only hides the form to the tray, and it
+            // can be shown again from the tray menu or by double-clicking the tray icon.
+            if (!isDownloaded)
+            {//如果没有下载完成窗体不允许关闭
+                e.Cancel = true;
+                this.Hide();
+            }
+            else
+            { //退出
+                // The tray icon is hidden before being disposed so that no stale icon is left
+                // behind in the tray.
+                this.notifyIcon1.Visible = false;
+                notifyIcon1.Dispose();
+            }
+
+        }
+
+        private void 显示ToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.Show();
+        }
+
+        private void notifyIcon1_DoubleClick(object sender, EventArgs e)
+        {
+            this.Show();
+        }
+    }
+}
