@@ -1439,7 +1439,7 @@ namespace TALLENEX.BackUpService
                                     {
 
                                         //停止
-                                        this.SendDbBackUpResultToServer(backupinfo.BackUpId, backupinfo.ExampleName, backupinfo.DbName, 6, DateTime.Now.ToString("yyyy-MM-dd HH:mm:dd"));
+                                        this.SendDbBackUpResultToServer(backupinfo.BackUpId, backupinfo.ExampleName, backupinfo.DbName, 6, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                                         Thread.Sleep(3000);
                                         this.SendDbBackUpResultToServer(backupinfo.BackUpId, backupinfo.ExampleName, backupinfo.DbName, 5, "云盘空间不足");
                                         backupinfo.State = -3;
@@ -1499,7 +1499,7 @@ namespace TALLENEX.BackUpService
                                     {
                                         //等于证明删不了 不够存
                                         //空间不足无法执行备份
-                                        this.SendDbBackUpResultToServer(backupinfo.BackUpId, backupinfo.ExampleName, backupinfo.DbName, 6, DateTime.Now.ToString("yyyy-MM-dd HH:mm:dd"));
+                                        this.SendDbBackUpResultToServer(backupinfo.BackUpId, backupinfo.ExampleName, backupinfo.DbName, 6, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                                         Thread.Sleep(3000);
                                         this.SendDbBackUpResultToServer(backupinfo.BackUpId, backupinfo.ExampleName, backupinfo.DbName, 5, "云盘空间不足");
                                         backupinfo.State = -3;
@@ -1519,7 +1519,7 @@ namespace TALLENEX.BackUpService
                             }
 
                             //开始上传
-                            this.SendDbBackUpResultToServer(backupinfo.BackUpId, backupinfo.ExampleName, backupinfo.DbName, 6, DateTime.Now.ToString("yyyy-MM-dd HH:mm:dd"));
+                            this.SendDbBackUpResultToServer(backupinfo.BackUpId, backupinfo.ExampleName, backupinfo.DbName, 6, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                             Thread.Sleep(3000);
                             string res = OSSHelper.ResumableUpload(backupconfig.EndPointHost, backupconfig.BucketName, okey, osecret, finalputfilepath, backupinfo.OSSName);
                             //压缩文件时会引用该文件，导致回收不了。如果不加gc的话会影响删除文件
@@ -1611,7 +1611,7 @@ namespace TALLENEX.BackUpService
                 //计算空间
                 var cusinfo = LiteDbHelper.GetCusInfo();
                 var lastsize = OSSHelper.GetListObjectAll(backupconfig.EndPointHost, backupconfig.BucketName, okey, osecret, cusinfo.SN + "_").Sum(c => c.Size) / 1024 / 1024 + 1;
-                cusinfo.LastSize = cusinfo.AllSize * 1021 - lastsize;
+                cusinfo.LastSize = cusinfo.AllSize * 1024 - lastsize;
                 LiteDbHelper.SaveCusInfo(cusinfo);
             }
         }

@@ -85,9 +85,8 @@ namespace TALLENEX.Logic
             RegistryKey L_objRegistryKey = WinServiceApiHelper.GetRegistryKey(@"SOFTWARE\RegisteredApplications");
             if (L_objRegistryKey == null)
             {
-                // The key is created here, but L_objRegistryKey stays null, so the GetValue call
-                // below throws in that case.
                 WinServiceApiHelper.CreateRegistryKey(@"SOFTWARE\RegisteredApplications");
+                L_objRegistryKey = WinServiceApiHelper.GetRegistryKey(@"SOFTWARE\RegisteredApplications");
             }
             // With "" as the default, a missing value comes back as "" and not null, so the
             // generate branch is reached only if GetValue returns null.

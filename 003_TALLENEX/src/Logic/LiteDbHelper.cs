@@ -25,9 +25,11 @@ namespace TALLENEX.Logic
             {
                 Filename = AppDomain.CurrentDomain.BaseDirectory + "TALLENEX.Extensi.dll",
                 Password = "YOUR_DB_PASSWORD",
+                Connection = ConnectionType.Shared,
             };
             // Each call opens its own LiteDatabase instance. Every helper below gets a fresh
-            // instance per operation, and nothing is shared between calls.
+            // instance per operation; the shared connection lets the service and the client use
+            // the file at the same time.
             return new LiteDatabase(connectionString);
         }
 
@@ -143,7 +145,7 @@ namespace TALLENEX.Logic
             {
                 var sql = liteDb.GetCollection<SqlConnConfig>();
                 // Every record whose id is in the list is removed. An empty list removes nothing.
-                sql.Delete(c => id.Contains(c.id));
+                sql.DeleteMany(c => id.Contains(c.id));
                 return true;
             }
             catch (Exception)
@@ -318,7 +320,7 @@ namespace TALLENEX.Logic
                 {
                     // With isClear set, the collection is emptied first, so the stored set ends up
                     // exactly equal to data.
-                    db.Delete(c => c.id != null);
+                    db.DeleteMany(c => c.id != null);
                     // Insert is skipped for an empty list. Passing an empty list with isClear set
                     // simply empties the collection.
                     if (data.Count > 0)
@@ -362,7 +364,7 @@ namespace TALLENEX.Logic
             try
             {
                 var db = liteDb.GetCollection<DbInfo>();
-                db.Delete(c => c.ExampleName == exampleName && c.DbName == dbName);
+                db.DeleteMany(c => c.ExampleName == exampleName && c.DbName == dbName);
                 return true;
             }
             catch (Exception)
@@ -378,7 +380,7 @@ namespace TALLENEX.Logic
                 var db = liteDb.GetCollection<DbInfo>();
                 // Every record whose ExampleName is in the list is removed, across all of its
                 // databases.
-                db.Delete(c => exampleName.Contains(c.ExampleName));
+                db.DeleteMany(c => exampleName.Contains(c.ExampleName));
                 return true;
             }
             catch (Exception)
@@ -393,7 +395,7 @@ namespace TALLENEX.Logic
             try
             {
                 var db = liteDb.GetCollection<DbInfo>();
-                db.Delete(c => c.id == id);
+                db.DeleteMany(c => c.id == id);
                 return true;
             }
             catch (Exception)
@@ -409,7 +411,7 @@ namespace TALLENEX.Logic
             {
                 var db = liteDb.GetCollection<DbInfo>();
                 // The match relies on how DbInfo compares for equality inside the query.
-                db.Delete(c => data.Contains(c));
+                db.DeleteMany(c => data.Contains(c));
                 return true;
             }
             catch (Exception)
@@ -427,7 +429,7 @@ namespace TALLENEX.Logic
             try
             {
                 var db = liteDb.GetCollection<DbInfo>();
-                db.Delete(c => c.id != null);
+                db.DeleteMany(c => c.id != null);
                 return true;
             }
             catch (Exception)
@@ -474,7 +476,7 @@ namespace TALLENEX.Logic
                 if (isClear)
                 {
                     // With isClear set, the excluded set is replaced wholesale by data.
-                    db.Delete(c => c.id != null);
+                    db.DeleteMany(c => c.id != null);
                     db.Insert(data);
                 }
                 else
@@ -531,7 +533,7 @@ namespace TALLENEX.Logic
             try
             {
                 var db = liteDb.GetCollection<DbInfo>("OutDbInfo");
-                db.Delete(c => c.ExampleName == exampleName && c.DbName == dbName);
+                db.DeleteMany(c => c.ExampleName == exampleName && c.DbName == dbName);
                 return true;
             }
             catch (Exception)
@@ -859,7 +861,7 @@ namespace TALLENEX.Logic
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
-                db.Delete(c => id.Contains(c.id));
+                db.DeleteMany(c => id.Contains(c.id));
                 return true;
             }
             catch (Exception)
@@ -880,7 +882,7 @@ namespace TALLENEX.Logic
                 var db = liteDb.GetCollection<BackUpInfo>();
                 // The comparison is strict: records created exactly at CreateTime are kept, and
                 // only later ones are removed.
-                db.Delete(c => c.CreateTime > CreateTime);
+                db.DeleteMany(c => c.CreateTime > CreateTime);
                 return true;
             }
             catch (Exception)
@@ -948,7 +950,7 @@ namespace TALLENEX.Logic
             try
             {
                 var db = liteDb.GetCollection<ServerBackUpInfo>();
-                db.Delete(c => c.BackUpId == backupid);
+                db.DeleteMany(c => c.BackUpId == backupid);
                 return true;
             }
             catch (Exception)

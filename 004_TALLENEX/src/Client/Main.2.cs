@@ -248,7 +248,7 @@ namespace TALLENEX.Client
             {
                 if (ServiceController.GetServices().Where(c => c.ServiceName == "TALLENEXBackUpService").Count() == 0)
                 {
-                    List<String> windows = WinServiceApiHelper.RunCmd(new List<string> {
+                    string windows = WinServiceApiHelper.RunCmd(new List<string> {
                     "C:\\Windows\\Microsoft.NET\\Framework\\v4.0.30319\\InstallUtil.exe \""+AppDomain.CurrentDomain.BaseDirectory+"TALLENEX.BackUpService.exe\""
                 }, false);
                 }

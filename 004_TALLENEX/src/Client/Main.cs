@@ -2,7 +2,6 @@ using DSkin.Controls;
 using DSkin.DirectUI;
 using DSkin.Drawing;
 using BRIVEVEL.MSSQL.Library;
-using BRIVEVEL.MSSQL.Library.SQLModel;
 using BRIVEVEL.Utility.Library;
 using BRIVEVEL.Utility.WinForm.Library;
 using System;
@@ -202,6 +201,7 @@ namespace TALLENEX.Client
                 if(regKey==null)
                 {
                     WinServiceApiHelper.CreateRegistryKey("SOFTWARE\\RegisteredApplications");
+                    regKey = WinServiceApiHelper.GetRegistryKey("SOFTWARE\\RegisteredApplications");
                 }
 
                 var regValue = regKey.GetValue("Freely.Application.517", "10087");
