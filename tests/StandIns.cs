@@ -1,0 +1,155 @@
+extern alias service;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using service::TALLENEX.BackUpService;
+using service::TALLENEX.Logic;
+using Xunit;
+
+namespace TALLENEX.Tests
+{
+    /// <summary>
+    /// What the tests run against: the SQL Server stand-in with three databases (one offline), a
+    /// process named TALLENEX.Client (so the service does not launch the client through Windows),
+    /// a cloud answer the test sets, and one initialised WinService on its HTTP API.
+    /// </summary>
+    public class StandIns : IDisposable
+    {
+        public const int SqlPort = 14339;
+        public const string ServiceHost = "http://127.0.0.1:16431/Api/?";
+        public static readonly string Base = ProgramBase();
+        public static readonly string Work = Path.Combine(Base, "work") + "/";
+
+        private readonly List<Process> processes = new List<Process>();
+        private readonly HttpListener cloud = new HttpListener();
+        public readonly List<string> CloudCalls = new List<string>();
+
+        /// <summary>What the cloud answers to GetZYBSN; empty means no answer.</summary>
+        public string RegisterAnswer = "";
+        public WinService Service;
+
+        public StandIns()
+        {
+            if (Directory.Exists(Work)) Directory.Delete(Work, true);
+            Directory.CreateDirectory(Work + "sqldata");
+            Directory.CreateDirectory(Base + "oss-bucket/zybback");
+            File.Delete(Base + "TALLENEX.Extensi.dll");
+            File.WriteAllBytes(Work + "sqldata/Sales.mdf", Encoding.ASCII.GetBytes("sales data"));
+            File.WriteAllBytes(Work + "sqldata/Stock.mdf", Encoding.ASCII.GetBytes("stock data"));
+            File.WriteAllText(Work + "sqldata/Old.mdf", "old");
+            File.WriteAllText(Work + "sqldata/Old.offline", "");
+            File.Copy("/bin/sleep", Work + "TALLENEX.Client");
+            Start(Work + "TALLENEX.Client", "600");
+            Start("mono", Base + "SqlServer.exe --port " + SqlPort + " --data " + Work + "sqldata --login sa:Passw0rd");
+            WaitForPort(SqlPort);
+
+            cloud.Prefixes.Add("http://127.0.0.1:16480/ServiceApi/");
+            cloud.Start();
+            new Thread(ServeCloud) { IsBackground = true }.Start();
+            File.WriteAllText(Base + "TALLENEXConfig.JSON", "{\"ServiceHost\":\"" + ServiceHost +
+                "\",\"ClientHost\":\"http://127.0.0.1:16434/Api/?\",\"ServerApiHost\":\"http://127.0.0.1:16480/ServiceApi/\"}");
+
+            LiteDbHelper.SaveSqlConnConfig(new SqlConnConfig
+            {
+                id = Guid.NewGuid(), ExampleName = "LOCAL", DataSource = ".", Port = "," + SqlPort,
+                VerifyType = 2, UserId = "sa", Password = "Passw0rd", State = true
+            });
+            Service = new WinService();
+            Service.Init();
+        }
+
+        /// <summary>
+        /// The code builds its paths as BaseDirectory + "name", as a program's base directory ends
+        /// with a separator; the test runner's domain leaves it off, so it is put back here.
+        /// </summary>
+        private static string ProgramBase()
+        {
+            var setup = (AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppDomain.CurrentDomain);
+            setup.ApplicationBase = setup.ApplicationBase.TrimEnd('/') + "/";
+            return AppDomain.CurrentDomain.BaseDirectory;
+        }
+
+        private void Start(string file, string args)
+        {
+            processes.Add(Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true }));
+        }
+
+        private static void WaitForPort(int port)
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                try
+                {
+                    using (var c = new TcpClient("127.0.0.1", port)) return;
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+        }
+
+        private void ServeCloud()
+        {
+            while (cloud.IsListening)
+            {
+                try
+                {
+                    var ctx = cloud.GetContext();
+                    string method = ctx.Request.Url.Segments[ctx.Request.Url.Segments.Length - 1];
+                    lock (CloudCalls) CloudCalls.Add(method);
+                    string answer = method == "GetZYBSN" ? RegisterAnswer : method == "UpdateOSSBucketInfo" ? "ok" : "{\"state\":\"1\"}";
+                    byte[] body = Encoding.UTF8.GetBytes(answer);
+                    ctx.Response.OutputStream.Write(body, 0, body.Length);
+                    ctx.Response.Close();
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+
+        public static string Api(string sign)
+        {
+            using (var web = new WebClient())
+            {
+                return web.DownloadString(ServiceHost + "sign=" + sign);
+            }
+        }
+
+        public static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).Invoke(target, args);
+        }
+
+        public static bool WaitFor(Func<bool> done, int seconds)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!done())
+            {
+                if (DateTime.Now > end) return false;
+                Thread.Sleep(250);
+            }
+            return true;
+        }
+
+        public void Dispose()
+        {
+            cloud.Close();
+            foreach (var p in processes)
+            {
+                try { p.Kill(); } catch (Exception) { }
+            }
+        }
+    }
+
+    [CollectionDefinition("stand-ins")]
+    public class StandInsCollection : ICollectionFixture<StandIns>
+    {
+    }
+}
