@@ -1978,6 +1978,7 @@ namespace TALLENEX.BackUpService
                                     {
                                         dic.Add("Message", "设备" + cusinfo.SN + "注册状态异常");
                                     }
+                                    this.SendMessageToSocket(dic);
                                 }
 
                             }
