@@ -276,11 +276,11 @@ namespace TALLENEX.Tests
         [Fact]
         public void Socket_commands_update_the_schedule_start_and_stop_the_run()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 16481);
+            var listener = new TcpListener(IPAddress.Loopback, 16481 + StandIns.Offset);
             listener.Start();
             var cus = Capacity("SOCK", 1, 1024);
             cus.SocketIp = "127.0.0.1";
-            cus.SocketPort = "16481";
+            cus.SocketPort = (16481 + StandIns.Offset).ToString();
             LiteDbHelper.SaveCusInfo(cus);
             Config(c => c.R_Day = true);
             s.Service.RegisterState = 1;

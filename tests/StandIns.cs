@@ -1,4 +1,5 @@
 extern alias service;
+extern alias client;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -20,8 +21,12 @@ namespace TALLENEX.Tests
     /// </summary>
     public class StandIns : IDisposable
     {
-        public const int SqlPort = 14339;
-        public const string ServiceHost = "http://127.0.0.1:16431/Api/?";
+        /// <summary>Shifts every port, so that two checkouts can run their tests at once.</summary>
+        public static readonly int Offset = int.Parse(Environment.GetEnvironmentVariable("TALLENEX_TEST_PORTS") ?? "0");
+        public static readonly int SqlPort = 14339 + Offset;
+        public static readonly string ServiceHost = "http://127.0.0.1:" + (16431 + Offset) + "/Api/?";
+        public static readonly string ClientHost = "http://127.0.0.1:" + (16434 + Offset) + "/Api/?";
+        public static readonly string CloudHost = "http://127.0.0.1:" + (16480 + Offset) + "/ServiceApi/";
         public static readonly string Base = ProgramBase();
         public static readonly string Work = Path.Combine(Base, "work") + "/";
 
@@ -32,6 +37,42 @@ namespace TALLENEX.Tests
         /// <summary>What the cloud answers to GetZYBSN; empty means no answer.</summary>
         public string RegisterAnswer = "";
         public WinService Service;
+        private client::TALLENEX.Client.Main main;
+
+        /// <summary>
+        /// The tray client as Program starts it from the service (fromservice), on its own UI
+        /// thread; started by the first test that needs it.
+        /// </summary>
+        public client::TALLENEX.Client.Main Client
+        {
+            get
+            {
+                lock (processes)
+                {
+                    if (main == null)
+                    {
+                        var loaded = new ManualResetEvent(false);
+                        var ui = new Thread(() =>
+                        {
+                            main = new client::TALLENEX.Client.Main(new[] { "fromservice" });
+                            main.Load += (a, b) => loaded.Set();
+                            System.Windows.Forms.Application.Run(main);
+                        });
+                        ui.SetApartmentState(ApartmentState.STA);
+                        ui.IsBackground = true;
+                        ui.Start();
+                        loaded.WaitOne(60000);
+                    }
+                    return main;
+                }
+            }
+        }
+
+        /// <summary>Runs on the client's UI thread.</summary>
+        public T OnClient<T>(Func<T> work)
+        {
+            return (T)Client.Invoke(work);
+        }
 
         public StandIns()
         {
@@ -48,11 +89,11 @@ namespace TALLENEX.Tests
             Start("mono", Base + "SqlServer.exe --port " + SqlPort + " --data " + Work + "sqldata --login sa:Passw0rd");
             WaitForPort(SqlPort);
 
-            cloud.Prefixes.Add("http://127.0.0.1:16480/ServiceApi/");
+            cloud.Prefixes.Add(CloudHost);
             cloud.Start();
             new Thread(ServeCloud) { IsBackground = true }.Start();
             File.WriteAllText(Base + "TALLENEXConfig.JSON", "{\"ServiceHost\":\"" + ServiceHost +
-                "\",\"ClientHost\":\"http://127.0.0.1:16434/Api/?\",\"ServerApiHost\":\"http://127.0.0.1:16480/ServiceApi/\"}");
+                "\",\"ClientHost\":\"" + ClientHost + "\",\"ServerApiHost\":\"" + CloudHost + "\"}");
 
             LiteDbHelper.SaveSqlConnConfig(new SqlConnConfig
             {

@@ -17,7 +17,7 @@ namespace BRIVEVEL.Utility.Library
             using (var des = CreateDes(key))
             using (var encryptor = des.CreateEncryptor())
             {
-                byte[] data = Encoding.UTF8.GetBytes(text);
+                byte[] data = Encoding.UTF8.GetBytes(text ?? "");
                 return ToHex(encryptor.TransformFinalBlock(data, 0, data.Length));
             }
         }
