@@ -208,7 +208,7 @@ namespace TALLENEX.Client
                             // name may itself contain underscores.
                             var beginIndex = item.Key.IndexOf('_');
                             var lastIndex = item.Key.LastIndexOf('_');
-                            var dbName = item.Key.Substring(beginIndex + 1, lastIndex - beginIndex);
+                            var dbName = item.Key.Substring(beginIndex + 1, lastIndex - beginIndex - 1);
                             var timeStrStr = item.Key.Substring(lastIndex + 1, 14);
                             // This turns the 14 digits yyyyMMddHHmmss into "yyyy-MM-dd HH:mm:ss"
                             // so DateTime.Parse accepts it. Each Insert index already counts the
@@ -224,13 +224,13 @@ namespace TALLENEX.Client
                             model.OSSName = item.Key;
                             // Sizes are stored in whole megabytes, rounded up. An exact 3 MiB
                             // (3145728 bytes) gives 3, and 3.2 MiB gives 3 + 1 = 4.
-                            if (((item.Size % 1024) % 1024) == 0)
+                            if (item.Size % (1024 * 1024) == 0)
                             {
                                 model.OSSFileLength = (item.Size / 1024 / 1024);
                             }
                             else
                             {
-                                model.OSSFileLength = Convert.ToInt32((item.Size / 1024.0 / 1024.0)) + 1;
+                                model.OSSFileLength = item.Size / 1024 / 1024 + 1;
                             }
                             model.OSSPutCount = 0;
                             model.Remark = "";
