@@ -62,6 +62,7 @@ namespace TALLENEX.Tests
                         ui.IsBackground = true;
                         ui.Start();
                         loaded.WaitOne(60000);
+                        WaitFor(() => main.InvokeRequired, 30);
                     }
                     return main;
                 }
@@ -80,6 +81,7 @@ namespace TALLENEX.Tests
             Directory.CreateDirectory(Work + "sqldata");
             Directory.CreateDirectory(Base + "oss-bucket/zybback");
             File.Delete(Base + "TALLENEX.Extensi.dll");
+            File.Delete(Base + "TALLENEX.Extensi-log.dll");
             File.WriteAllBytes(Work + "sqldata/Sales.mdf", Encoding.ASCII.GetBytes("sales data"));
             File.WriteAllBytes(Work + "sqldata/Stock.mdf", Encoding.ASCII.GetBytes("stock data"));
             File.WriteAllText(Work + "sqldata/Old.mdf", "old");
