@@ -146,7 +146,7 @@ namespace TALLENEX.Tests
                     var ctx = cloud.GetContext();
                     string method = ctx.Request.Url.Segments[ctx.Request.Url.Segments.Length - 1];
                     lock (CloudCalls) CloudCalls.Add(method);
-                    string answer = method == "GetZYBSN" ? RegisterAnswer : method == "UpdateOSSBucketInfo" ? "ok" : "{\"state\":\"1\"}";
+                    string answer = method == "GetZYBSN" ? RegisterAnswer : method == "RegisterTALLENEX" ? "{\"state\":\"-1\",\"msg\":\"refused\"}" : method == "UpdateOSSBucketInfo" ? "ok" : "{\"state\":\"1\"}";
                     byte[] body = Encoding.UTF8.GetBytes(answer);
                     ctx.Response.OutputStream.Write(body, 0, body.Length);
                     ctx.Response.Close();
