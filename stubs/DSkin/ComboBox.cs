@@ -1,7 +1,8 @@
 // Stand-in for the DSkin skin library (no registry serves it): the combo box whose items are
 // DirectUI controls. Clicking it drops down InnerListBox (a list of the items); clicking a label
 // item selects it, a check box item toggles and the list stays open. InnerTextBox holds the shown
-// text (Text is the same text).
+// text (Text is the same text); while the list is empty it lies over the text area, so the text is
+// typed in (an instance name when no instance is listed).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -107,6 +108,8 @@ namespace DSkin.Controls
                 Invalidate();
                 OnTextChanged(b);
             };
+            InnerTextBox.BorderStyle = BorderStyle.None;
+            Controls.Add(InnerTextBox);
             Items = new DuiItemCollection(this);
             host = new ToolStripControlHost(InnerListBox) { AutoSize = false, Margin = Padding.Empty, Padding = Padding.Empty };
             ToolStripDropDown.Padding = Padding.Empty;
@@ -182,6 +185,7 @@ namespace DSkin.Controls
         private void FitListHeight()
         {
             InnerListBox.Height = Math.Min(270, Math.Max(18, Items.Sum(c => c.Height)));
+            InnerTextBox.Visible = Items.Count == 0;
         }
 
         private void Item_MouseEnter(object sender, EventArgs e)
@@ -208,6 +212,7 @@ namespace DSkin.Controls
         {
             base.OnResize(e);
             InnerListBox.Width = Width;
+            InnerTextBox.SetBounds(4, (Height - InnerTextBox.Height) / 2, Width - 24, InnerTextBox.Height);
         }
 
         protected override void OnClick(EventArgs e)

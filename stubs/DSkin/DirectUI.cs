@@ -11,6 +11,7 @@ namespace DSkin.DirectUI
         private static readonly ToolTip tips = new ToolTip();
         private ContentAlignment textAlign = ContentAlignment.MiddleLeft;
         private string toolTip;
+        private string text;
 
         public DuiBaseControl()
         {
@@ -30,6 +31,32 @@ namespace DSkin.DirectUI
             {
                 textAlign = value;
                 Invalidate();
+            }
+        }
+
+        /// <summary>
+        /// 项的文字, 按设置的值保存 (设为 null 时读回 null, 不像 Control 那样变为 "")
+        /// </summary>
+        public override string Text
+        {
+            get { return text; }
+            set
+            {
+                text = value;
+                base.Text = value;
+            }
+        }
+
+        /// <summary>
+        /// 窗口标题仍用 Control 的文字 (X11 不接受 null)
+        /// </summary>
+        protected override CreateParams CreateParams
+        {
+            get
+            {
+                CreateParams cp = base.CreateParams;
+                cp.Caption = base.Text;
+                return cp;
             }
         }
 

@@ -45,7 +45,9 @@ namespace TALLENEX.Logic
             try
             {
                 var sql = liteDb.GetCollection<SqlConnConfig>();
-                return sql.FindOne(c => c.ExampleName == examole_name);
+                // LiteDB stores an empty name as null, so "" finds the connection saved without one
+                string name = examole_name == "" ? null : examole_name;
+                return sql.FindOne(c => c.ExampleName == name);
             }
             catch (Exception ex)
             {
@@ -89,8 +91,8 @@ namespace TALLENEX.Logic
             {
                 var sql = liteDb.GetCollection<SqlConnConfig>();
                 // Insert happens only when the collection is empty, and it assigns a new id.
-                // Otherwise the record is updated by its document id, so config must already carry
-                // the stored id. The method returns true whether or not Update matched.
+                // Otherwise the record is updated by its document id, or inserted when no record
+                // has it (a new connection saved beside the listed instances).
                 if (sql.Count() == 0)
                 {
                     config.id = Guid.NewGuid();
@@ -98,7 +100,7 @@ namespace TALLENEX.Logic
                 }
                 else
                 {
-                    sql.Update(config);
+                    sql.Upsert(config);
                 }
                 return true;
             }

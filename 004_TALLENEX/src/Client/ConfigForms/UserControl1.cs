@@ -23,7 +23,8 @@ namespace TALLENEX.Client.ConfigForms
         public void Init()
         {
             LoadServerNames();
-            SqlConnConfig config = LiteDbHelper.GetSqlConnConfig("");
+            // 新机器上尚无连接配置: 显示空白
+            SqlConnConfig config = LiteDbHelper.GetSqlConnConfig("") ?? new SqlConnConfig();
             if(config.VerifyType == 1)
             {
                 // Setting Checked raises r1_CheckedChanged, which disables the login fields. Any
@@ -64,8 +65,11 @@ namespace TALLENEX.Client.ConfigForms
                 // Reverses the stored form so it matches the listed names. For example,
                 // ".\SQLEXPRESS" becomes "SQLEXPRESS" and "." becomes "MSSQLSERVER". If the name
                 // is not found, the index is -1 and nothing is selected.
-                int index = list.IndexOf(config.DataSource.Replace(".\\","").Replace(".","MSSQLSERVER"));
+                string name = config.DataSource.Replace(".\\","").Replace(".","MSSQLSERVER");
+                int index = list.IndexOf(name);
                 comboBox1.SelectedIndex = index;
+                // 实例不在列表中 (如 Mono 下无服务列表) 时显示保存的实例名
+                if (index < 0) comboBox1.Text = name;
             }
             catch (Exception)
             {
@@ -99,7 +103,7 @@ namespace TALLENEX.Client.ConfigForms
                 return;
             }
             // Loading the stored record first keeps any fields not set here.
-            SqlConnConfig config = LiteDbHelper.GetSqlConnConfig("");
+            SqlConnConfig config = LiteDbHelper.GetSqlConnConfig("") ?? new SqlConnConfig();
             string connStr = "";
             string dataSource = comboBox1.Text;
             // The default instance is written as "."; a named instance is written as ".\" plus its
