@@ -33,7 +33,7 @@ namespace TALLENEX.Client.ConfigForms
             }
             // The port is stored as "" or as "," plus a number, so removing the comma gives the
             // number back. For example, ",1500" shows as "1500".
-            textBox1.Text = string.IsNullOrEmpty(config.Port) ? "": config.Port.Replace(",", "").Replace("1433", "");
+            textBox1.Text = string.IsNullOrEmpty(config.Port) || config.Port == ",1433" ? "": config.Port.Replace(",", "");
             textBox2.Text = config.UserId;
             textBox3.Text = config.Password;
         }
