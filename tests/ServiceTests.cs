@@ -163,6 +163,21 @@ namespace TALLENEX.Tests
         }
 
         [Fact]
+        public void A_backup_the_server_cannot_write_is_recorded_with_its_reason()
+        {
+            // a relative folder: the service makes it beside itself, the server looks for it in its own folder
+            Config(c => { c.R_Interval = true; c.R_Interval_Hour = 24; c.BackUpPath = "unseen/"; });
+            Capacity("BAD", 1, 1024);
+            Assert.Equal("ok", StandIns.Api("RunBackUpTask"));
+            StandIns.Call(s.Service, "BackUpTaskTimer_Elapsed", null, null);
+            StandIns.Api("StopBackUpTask");
+            var failed = LiteDbHelper.GetBackUpInfoList().Where(c => c.OSSName.StartsWith("BAD_")).ToList();
+            Assert.Equal(new[] { "Sales", "Stock" }, failed.Select(c => c.DbName).OrderBy(c => c));
+            Assert.All(failed, c => Assert.Equal(-1, c.State));
+            Assert.All(failed, c => Assert.Equal("备份失败", c.FailReason));
+        }
+
+        [Fact]
         public void Upload_without_cloud_capacity_fails_and_removes_the_local_file()
         {
             Config(c => c.ClearCatetory = 1);

@@ -88,7 +88,8 @@ namespace TALLENEX.Tests
             File.WriteAllText(Work + "sqldata/Old.offline", "");
             File.Copy("/bin/sleep", Work + "TALLENEX.Client");
             Start(Work + "TALLENEX.Client", "600");
-            Start("mono", Base + "SqlServer.exe --port " + SqlPort + " --data " + Work + "sqldata --login sa:Passw0rd");
+            // the server works in its own folder, as SQL Server does
+            Start("mono", Base + "SqlServer.exe --port " + SqlPort + " --data " + Work + "sqldata --login sa:Passw0rd", Work + "sqldata");
             WaitForPort(SqlPort);
 
             cloud.Prefixes.Add(CloudHost);
@@ -117,9 +118,9 @@ namespace TALLENEX.Tests
             return AppDomain.CurrentDomain.BaseDirectory;
         }
 
-        private void Start(string file, string args)
+        private void Start(string file, string args, string folder = "")
         {
-            processes.Add(Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true }));
+            processes.Add(Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = folder }));
         }
 
         private static void WaitForPort(int port)
