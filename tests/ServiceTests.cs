@@ -35,9 +35,10 @@ namespace TALLENEX.Tests
             return config;
         }
 
-        private static CusInfo Capacity(string sn, int allSize, long lastSize)
+        private CusInfo Capacity(string sn, int allSize, long lastSize)
         {
-            // lets a cloud size count that an earlier call queued save its figure first
+            // lets a running upload and the cloud size count it queues save their figures first
+            StandIns.WaitFor(() => s.Service.OSSPutTaskState == 0 && s.Service.ZipTaskState == 0, 60);
             System.Threading.Thread.Sleep(2000);
             var cus = LiteDbHelper.GetCusInfo();
             cus.SN = sn;
@@ -143,7 +144,7 @@ namespace TALLENEX.Tests
             s.RegisterAnswer = "";
             Assert.Equal("ok", StandIns.Api("RunBackUpTask"));
             Func<List<BackUpInfo>> records = () => LiteDbHelper.GetBackUpInfoList().Where(c => c.OSSName.StartsWith("RUN_")).ToList();
-            StandIns.WaitFor(() => records().Count == 2 && records().All(c => c.State == 10), 90);
+            StandIns.WaitFor(() => records().Count == 2 && records().All(c => c.State == 10) && s.Service.OSSPutTaskState == 0, 90);
             StandIns.Api("StopBackUpTask");
 
             Assert.Equal(new[] { "Sales", "Stock" }, records().Select(c => c.DbName).OrderBy(c => c));
@@ -293,13 +294,22 @@ namespace TALLENEX.Tests
         {
             var listener = new TcpListener(IPAddress.Loopback, 16481 + StandIns.Offset);
             listener.Start();
-            var cus = Capacity("SOCK", 1, 1024);
-            cus.SocketIp = "127.0.0.1";
-            cus.SocketPort = (16481 + StandIns.Offset).ToString();
-            LiteDbHelper.SaveCusInfo(cus);
+            Capacity("SOCK", 1, 1024);
             Config(c => c.R_Day = true);
             s.Service.RegisterState = 1;
             s.Service.CreateSocketTask();
+            // the service looks for the address every five seconds
+            Assert.True(StandIns.WaitFor(() =>
+            {
+                var cus = LiteDbHelper.GetCusInfo();
+                if (string.IsNullOrEmpty(cus.SocketIp))
+                {
+                    cus.SocketIp = "127.0.0.1";
+                    cus.SocketPort = (16481 + StandIns.Offset).ToString();
+                    LiteDbHelper.SaveCusInfo(cus);
+                }
+                return listener.Pending();
+            }, 60));
             using (var socket = listener.AcceptSocket())
             {
                 var received = new StringBuilder();
