@@ -24,8 +24,6 @@ namespace TALLENEX.Tests
         public CloudBackupTests(StandIns standIns)
         {
             s = standIns;
-            // just after the client starts, Mono briefly answers InvokeRequired false and OnClient would run here
-            StandIns.WaitFor(() => s.Client.InvokeRequired, 30);
         }
 
         private static T Field<T>(object obj, string name)
