@@ -18,13 +18,14 @@ namespace TALLENEX.Tests
 {
     /// <summary>The tray client's main window (jobs C1-C5, C9, C10) as the fixture starts it with fromservice.</summary>
     [Collection("stand-ins")]
-    public class ClientMainTests
+    public class ClientMainTests : IDisposable
     {
         private readonly StandIns s;
 
         public ClientMainTests(StandIns standIns)
         {
             s = standIns;
+            s.Keep();
             // each test starts from an idle client that has not passed the registration check
             s.OnClient(() => s.Client.RegisterState = 0);
             if (My<bool>("BackUpTaskRunState"))
@@ -34,6 +35,11 @@ namespace TALLENEX.Tests
             var run = LiteDbHelper.GetBackUpTaskRunState();
             run.State = false;
             LiteDbHelper.SaveBackUpTaskRunState(run);
+        }
+
+        public void Dispose()
+        {
+            s.PutBack();
         }
 
         private T Ui<T>(Func<T> work)
@@ -209,19 +215,26 @@ namespace TALLENEX.Tests
         [Fact]
         public void Start_with_the_cloud_refusing_says_not_registered_and_starts_nothing()
         {
-            s.RegisterAnswer = "{\"state\":\"-3\",\"msg\":\"未注册\",\"data\":\"\"}";
-            try
-            {
-                s.Client.BeginInvoke(new Action(() => StandIns.Call(s.Client, "pic_start_Click", null, EventArgs.Empty)));
-                Assert.Equal("账友宝-云版未注册", Answer("OK"));
-            }
-            finally
-            {
-                s.RegisterAnswer = "";
-            }
+            s.Client.BeginInvoke(new Action(() => StandIns.Call(s.Client, "pic_start_Click", null, EventArgs.Empty)));
+            Assert.Equal("账友宝-云版未注册", Answer("OK"));
             Assert.Equal(-3, Ui(() => s.Client.RegisterState));
             Assert.Equal("未注册", Ui(() => My<DSkinLabel>("label_state_text").Text));
             Assert.False(LiteDbHelper.GetBackUpTaskRunState().State);
+        }
+
+        [Fact]
+        public void Registered_answer_is_stored_shown_and_handed_on_to_the_service()
+        {
+            Config(c => { c.R_Day = true; c.IsAutoRunBackUpTask = false; });
+            s.RegisterAnswer = "{\"state\":\"1\",\"msg\":\"\",\"data\":{\"TALLENEXSize\":5,\"CusCode\":\"C1\",\"CusName\":\"Test Co\",\"Linker\":\"Zhang\",\"ZYBSN\":\"REG1\",\"State\":10,\"S_Id\":\"KEY1\"," +
+                "\"Tel\":\"13800138000\",\"SoftEndDate\":\"2030-06-30\",\"SocketIp\":\"127.0.0.1\",\"SocketPort\":\"" + (16482 + StandIns.Offset) + "\",\"CuId\":1,\"CuOpenId\":\"\"}}";
+            StandIns.Call(s.Client, "GetRegisterInfo", 1);
+            Assert.True(StandIns.WaitFor(() => s.Service.RegisterState == 1, 30));
+            var cus = LiteDbHelper.GetCusInfo();
+            Assert.Equal(new object[] { "REG1", 5, "KEY1", new DateTime(2030, 6, 30), "127.0.0.1", (16482 + StandIns.Offset).ToString() },
+                new object[] { cus.SN, cus.AllSize, cus.S_Id, cus.SoftEndTime, cus.SocketIp, cus.SocketPort });
+            Assert.Equal(1, s.Client.RegisterState);
+            Assert.Equal(new[] { "REG1", "到期日期：2030-06-30" }, Ui(() => new[] { My<DSkinLabel>("label20").Text, My<DSkinLabel>("label_enddate").Text }));
         }
 
         [Fact]

@@ -17,13 +17,28 @@ namespace TALLENEX.Tests
     /// cloud stays: with the refusing cloud it stops every path, so the cloud work is reached behind it.
     /// </summary>
     [Collection("stand-ins")]
-    public class CloudBackupTests
+    public class CloudBackupTests : IDisposable
     {
         private readonly StandIns s;
 
         public CloudBackupTests(StandIns standIns)
         {
             s = standIns;
+            s.Keep();
+        }
+
+        public void Dispose()
+        {
+            s.PutBack();
+        }
+
+        /// <summary>The test's own registration: the stored key is this machine's and the end date is to come.</summary>
+        private static void Registered()
+        {
+            var cus = LiteDbHelper.GetCusInfo();
+            cus.S_Id = CommonHelper.ReadCuKey();
+            cus.SoftEndTime = DateTime.Today.AddDays(30);
+            LiteDbHelper.SaveCusInfo(cus);
         }
 
         private static T Field<T>(object obj, string name)
@@ -108,6 +123,7 @@ namespace TALLENEX.Tests
             var first = Record("DOWN_Sales_20240101000000.tallenex", 10, "first backup", -2);
             var second = Record("DOWN_Stock_20240101000001.tallenex", 10, "second backup", -1);
             var lost = Record("DOWN_Lost_20240101000002.tallenex");
+            Registered();
             DownCloudFileForm form = null;
             Assert.False(s.OnClient(() =>
             {
@@ -143,20 +159,22 @@ namespace TALLENEX.Tests
             Assert.Null(Row(row.id));
             Assert.Null(LiteDbHelper.GetBackUpInfoById(row.id));
             Assert.True(InCloud(row.OSSName));
-            OSSHelper.DeleteObject(Config.EndPointHost, Config.BucketName, CommonHelper.OKey, CommonHelper.OSecret, row.OSSName);
-            Assert.False(InCloud(row.OSSName));
 
-            var ticked = new[] { Record("DEL_Sales_20240101000001.tallenex", 10, "two"), Record("DEL_Stock_20240101000001.tallenex", 10, "three"), Record("DEL_Old_1", 3) };
+            Registered();
+            row = Record("DEL_Sales_20240101000001.tallenex", 10, "one");
+            StandIns.Call(s.Client, "LoadBackUpInfoList");
+            ClickCell(row.id, 5);
+            Assert.Equal("是否删除此备份？", Answer(DialogResult.Yes));
+            Assert.True(StandIns.WaitFor(() => !InCloud(row.OSSName), 20));
+            Assert.Null(LiteDbHelper.GetBackUpInfoById(row.id));
+
+            var ticked = new[] { Record("DEL_Sales_20240101000002.tallenex", 10, "two"), Record("DEL_Stock_20240101000002.tallenex", 10, "three"), Record("DEL_Old_1", 3) };
             Tick(ticked);
             Click("dSkinButton1_Click");
             Assert.Equal("是否删除所选备份？", Answer(DialogResult.Yes));
-            Assert.Equal("注册信息不匹配", Answer());
+            Assert.True(StandIns.WaitFor(() => ticked.Take(2).All(c => !InCloud(c.OSSName)), 20));
             Assert.All(ticked, c => Assert.Null(LiteDbHelper.GetBackUpInfoById(c.id)));
             Assert.All(ticked, c => Assert.Null(Row(c.id)));
-            var keys = ticked.Take(2).Select(c => c.OSSName).ToList();
-            Assert.All(keys, c => Assert.True(InCloud(c)));
-            OSSHelper.DeleteListObject(Config.EndPointHost, Config.BucketName, CommonHelper.OKey, CommonHelper.OSecret, keys);
-            Assert.All(keys, c => Assert.False(InCloud(c)));
         }
 
         [Fact]

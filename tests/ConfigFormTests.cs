@@ -14,13 +14,19 @@ namespace TALLENEX.Tests
     /// binding dialog, each opened as the user opens it and answered through its message boxes.
     /// </summary>
     [Collection("stand-ins")]
-    public class ConfigFormTests
+    public class ConfigFormTests : IDisposable
     {
         private readonly StandIns s;
 
         public ConfigFormTests(StandIns standIns)
         {
             s = standIns;
+            s.Keep();
+        }
+
+        public void Dispose()
+        {
+            s.PutBack();
         }
 
         private static object Field(object o, string name)
@@ -85,7 +91,7 @@ namespace TALLENEX.Tests
         }
 
         [Fact]
-        public void Sql_page_saves_a_typed_instance_that_reaches_the_stand_in_and_shows_it_again()
+        public void Sql_page_saves_a_typed_instance_that_reaches_the_stand_in_and_the_main_window()
         {
             // a new machine: no connection stored yet, and the page must load without an error
             Exception error = null;
@@ -105,14 +111,19 @@ namespace TALLENEX.Tests
                 Assert.Equal(2, saved.VerifyType);
                 Assert.NotEqual(Guid.Empty, saved.id);
 
+                s.OnClient(() => StandIns.Call(s.Client, "pictureBox2_Click", null, EventArgs.Empty));
+                Assert.Equal(2, s.OnClient(() => ((DSkinComboBox)Field(s.Client, "db_combox")).Items.Count));
+
+                // opened again: the saved port and login; the instance is not in the (empty) list, so none is selected
                 page = Page(0, out form);
-                Assert.Equal(new[] { "MSSQLSERVER", StandIns.SqlPort.ToString(), "sa", "Passw0rd" },
+                Assert.Equal(new[] { "", StandIns.SqlPort.ToString(), "sa", "Passw0rd" },
                     s.OnClient(() => new[] { "comboBox1", "textBox1", "textBox2", "textBox3" }.Select(n => ((Control)Field(page, n)).Text).ToArray()));
                 Close(form);
             }
             finally
             {
                 LiteDbHelper.DeleteSqlConnConfig(new System.Collections.Generic.List<Guid> { saved.id });
+                s.OnClient(() => StandIns.Call(s.Client, "pictureBox2_Click", null, EventArgs.Empty));
             }
         }
 

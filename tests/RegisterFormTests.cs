@@ -14,15 +14,20 @@ namespace TALLENEX.Tests
     /// device stays unregistered, and its own checks stop a submit before the cloud is asked.
     /// </summary>
     [Collection("stand-ins")]
-    public class RegisterFormTests
+    public class RegisterFormTests : IDisposable
     {
-        private const string Refusal = "{\"state\":\"-3\",\"msg\":\"设备未注册\",\"data\":\"\"}";
         private readonly StandIns s;
 
         public RegisterFormTests(StandIns standIns)
         {
             s = standIns;
+            s.Keep();
             StandIns.WaitFor(() => s.Client.InvokeRequired, 30);
+        }
+
+        public void Dispose()
+        {
+            s.PutBack();
         }
 
         /// <summary>Clicks the main window's registration picture; its ShowDialog keeps the click running.</summary>
@@ -41,7 +46,7 @@ namespace TALLENEX.Tests
         {
             s.OnClient(() => { foreach (var f in Application.OpenForms.OfType<RegisterForm>().Reverse().ToList()) f.Close(); return true; });
             StandIns.WaitFor(() => s.OnClient(() => !Application.OpenForms.OfType<RegisterForm>().Any()), 10);
-            s.RegisterAnswer = "";
+            s.RegisterAnswer = StandIns.Refusal;
         }
 
         /// <summary>Waits for the client's next message box, closes it and returns its text.</summary>
@@ -72,24 +77,22 @@ namespace TALLENEX.Tests
         [Fact]
         public void Form_opens_from_the_main_window_with_the_missing_answer_or_the_refusal_and_registration_stays_refused()
         {
-            int state = s.Client.RegisterState;
             var form = Open("");
             Assert.Equal("服务器连接失败, 请检查网络", Answer());
             Close();
 
-            form = Open(Refusal);
+            form = Open(StandIns.Refusal);
             Assert.True(s.OnClient(() => form.Visible && form.Controls["btn_submit"].Visible && form.Controls["btn_sendyzm"].Visible && form.Controls["text_cusname"].Enabled));
             Assert.Equal("到 期 日 期", s.OnClient(() => form.Controls["label_enddate"].Text));
             Close();
             Assert.NotEqual(1, s.Client.RegisterState);
             Assert.NotEqual(10, LiteDbHelper.GetCusInfo().State);
-            s.Client.RegisterState = state;
         }
 
         [Fact]
         public void Submit_wants_company_name_contact_and_phone()
         {
-            var form = Open(Refusal);
+            var form = Open(StandIns.Refusal);
             Assert.Equal("公司名称必填", Press(form, "btn_submit", "text_cusname=", "text_linker=", "text_tel="));
             Assert.Equal("联系人必填", Press(form, "btn_submit", "text_cusname=Test Co"));
             Assert.Equal("联系电话必填", Press(form, "btn_submit", "text_linker=Zhang"));
@@ -97,11 +100,11 @@ namespace TALLENEX.Tests
         }
 
         [Fact]
-        public void Send_code_wants_a_mobile_number_and_shows_what_the_cloud_answers_without_a_code()
+        public void Send_code_wants_a_mobile_number_and_shows_that_the_cloud_sent_no_code()
         {
-            var form = Open(Refusal);
+            var form = Open(StandIns.Refusal);
             Assert.Equal("手机号码格式不正确", Press(form, "btn_sendyzm", "text_tel=12345"));
-            Assert.Equal("{\"state\":\"1\"}", Press(form, "btn_sendyzm", "text_tel=13800138000"));
+            Assert.Equal("短信未发送:本地云端替身不发送短信", Press(form, "btn_sendyzm", "text_tel=13800138000"));
             Assert.True(s.OnClient(() => form.Controls["btn_sendyzm"].Enabled));
             Close();
         }
@@ -109,7 +112,7 @@ namespace TALLENEX.Tests
         [Fact]
         public void Submit_wants_the_code_sent_or_for_a_known_customer_the_same_phone()
         {
-            var form = Open(Refusal);
+            var form = Open(StandIns.Refusal);
             Assert.Equal("验证码不能为空", Press(form, "btn_submit", "text_cusname=Test Co", "text_linker=Zhang", "text_tel=13800138000", "text_yzm="));
             Assert.Equal("验证码不正确", Press(form, "btn_submit", "text_yzm=1234"));
             Close();
@@ -121,7 +124,7 @@ namespace TALLENEX.Tests
             LiteDbHelper.SaveCusInfo(cus);
             try
             {
-                form = Open(Refusal);
+                form = Open(StandIns.Refusal);
                 Assert.Equal("13800138000", s.OnClient(() => form.Controls["text_tel"].Text));
                 Assert.Equal("手机号码已更改或和验证码不匹配", Press(form, "btn_submit", "text_cusname=Test Co", "text_linker=Zhang", "text_tel=13900139000"));
                 Close();

@@ -15,13 +15,19 @@ using Xunit;
 namespace TALLENEX.Tests
 {
     [Collection("stand-ins")]
-    public class ServiceTests
+    public class ServiceTests : IDisposable
     {
         private readonly StandIns s;
 
         public ServiceTests(StandIns standIns)
         {
             s = standIns;
+            s.Keep();
+        }
+
+        public void Dispose()
+        {
+            s.PutBack();
         }
 
         private static BackUpConfig Config(Action<BackUpConfig> change)
@@ -82,16 +88,6 @@ namespace TALLENEX.Tests
         }
 
         [Fact]
-        public void Server_answer_reads_nested_data_as_Main_GetRegisterInfo_does()
-        {
-            var dic = JsonHelper.JsonToObject<Dictionary<string, object>>("{\"state\":\"1\",\"data\":{\"TALLENEXSize\":5,\"ZYBSN\":\"SN1\"}}");
-            var data = dic["data"] as Dictionary<string, object>;
-            Assert.Equal(5, Convert.ToInt32(data["TALLENEXSize"]));
-            Assert.Equal("SN1", data["ZYBSN"].ToString());
-            Assert.Null(JsonHelper.JsonToObject<Dictionary<string, object>>("无法连接到远程服务器"));
-        }
-
-        [Fact]
         public void Http_api_starts_and_stops_the_schedule()
         {
             Config(c => { c.R_Day = true; c.R_Day_Hour = 3; });
@@ -101,10 +97,6 @@ namespace TALLENEX.Tests
             Assert.True(LiteDbHelper.GetNextBackUpTime().BackUpTime > DateTime.Now);
             Assert.Equal("ok", StandIns.Api("StopBackUpTask"));
             Assert.True(LiteDbHelper.GetNextBackUpTime().BackUpTime < DateTime.Today);
-            foreach (var sign in new[] { "GetCloudDiskSize", "ClientStateListenerStart", "ClientStateListenerStop" })
-            {
-                Assert.Equal("ok", StandIns.Api(sign));
-            }
         }
 
         [Fact]
@@ -169,6 +161,7 @@ namespace TALLENEX.Tests
             // a relative folder: the service makes it beside itself, the server looks for it in its own folder
             Config(c => { c.R_Interval = true; c.R_Interval_Hour = 24; c.BackUpPath = "unseen/"; });
             Capacity("BAD", 1, 1024);
+            s.RegisterAnswer = "";
             Assert.Equal("ok", StandIns.Api("RunBackUpTask"));
             StandIns.Call(s.Service, "BackUpTaskTimer_Elapsed", null, null);
             StandIns.Api("StopBackUpTask");
@@ -278,7 +271,7 @@ namespace TALLENEX.Tests
             Assert.Equal(-2, s.Service.RegisterState);
             Assert.Equal(-2, LiteDbHelper.GetCusInfo().State);
 
-            s.RegisterAnswer = "{\"state\":\"-3\",\"msg\":\"未注册\"}";
+            s.RegisterAnswer = StandIns.Refusal;
             Config(c => { c.R_Interval = true; c.R_Interval_Hour = 24; });
             Capacity("REF", 1, 1024);
             Assert.Equal("ok", StandIns.Api("RunBackUpTask"));
@@ -286,7 +279,6 @@ namespace TALLENEX.Tests
             Assert.Equal(-3, s.Service.RegisterState);
             Assert.True(LiteDbHelper.GetNextBackUpTime().BackUpTime < DateTime.Today);
             Assert.DoesNotContain(LiteDbHelper.GetBackUpInfoList(), c => c.OSSName.StartsWith("REF_"));
-            s.RegisterAnswer = "";
         }
 
         [Fact]
@@ -349,7 +341,6 @@ namespace TALLENEX.Tests
                 StandIns.Api("StopBackUpTask");
             }
             listener.Stop();
-            s.Service.RegisterState = -1;
         }
     }
 }

@@ -34,10 +34,15 @@ namespace TALLENEX.Tests
         private readonly HttpListener cloud = new HttpListener();
         public readonly List<string> CloudCalls = new List<string>();
 
-        /// <summary>What the cloud answers to GetZYBSN; empty means no answer.</summary>
-        public string RegisterAnswer = "";
+        /// <summary>GetZYBSN's refusal, as stubs/CloudServer gives it: the device is not registered.</summary>
+        public const string Refusal = "{\"state\":\"-3\",\"msg\":\"设备未注册\",\"data\":\"\"}";
+
+        /// <summary>What the cloud answers to GetZYBSN; empty means no answer. Put back after each test.</summary>
+        public string RegisterAnswer = Refusal;
         public WinService Service;
         private client::TALLENEX.Client.Main main;
+        private CusInfo keptCus;
+        private int keptService, keptClient;
 
         /// <summary>
         /// The tray client as Program starts it from the service (fromservice), on its own UI
@@ -63,6 +68,9 @@ namespace TALLENEX.Tests
                         ui.Start();
                         loaded.WaitOne(60000);
                         WaitFor(() => main.InvokeRequired, 30);
+                        // lets the start's own registration check (the refusal) finish
+                        WaitFor(() => main.RegisterState != 0, 30);
+                        Thread.Sleep(1000);
                     }
                     return main;
                 }
@@ -105,6 +113,8 @@ namespace TALLENEX.Tests
             });
             Service = new WinService();
             Service.Init();
+            // the start reports the storage line to the cloud and then saves the settings it read: let it finish first
+            WaitFor(() => LiteDbHelper.GetBackUpConfig().IsBucketInfoToServer, 30);
         }
 
         /// <summary>
@@ -147,7 +157,7 @@ namespace TALLENEX.Tests
                     var ctx = cloud.GetContext();
                     string method = ctx.Request.Url.Segments[ctx.Request.Url.Segments.Length - 1];
                     lock (CloudCalls) CloudCalls.Add(method);
-                    string answer = method == "GetZYBSN" ? RegisterAnswer : method == "RegisterTALLENEX" ? "{\"state\":\"-1\",\"msg\":\"refused\"}" : method == "UpdateOSSBucketInfo" ? "ok" : "{\"state\":\"1\"}";
+                    string answer = method == "GetZYBSN" ? RegisterAnswer : method == "RegisterTALLENEX" ? "{\"state\":\"-1\",\"msg\":\"refused\"}" : method == "UpdateOSSBucketInfo" ? "ok" : method == "SendShortMessage" ? "短信未发送:本地云端替身不发送短信" : "{\"state\":\"1\"}";
                     byte[] body = Encoding.UTF8.GetBytes(answer);
                     ctx.Response.OutputStream.Write(body, 0, body.Length);
                     ctx.Response.Close();
@@ -156,6 +166,29 @@ namespace TALLENEX.Tests
                 {
                 }
             }
+        }
+
+        /// <summary>
+        /// Takes what a test may change of the registration: both programs' RegisterState and the
+        /// stored CusInfo. Each test class calls it in its constructor and PutBack in Dispose.
+        /// </summary>
+        public void Keep()
+        {
+            keptCus = LiteDbHelper.GetCusInfo();
+            keptService = Service.RegisterState;
+            keptClient = main == null ? -3 : main.RegisterState;
+        }
+
+        /// <summary>Puts back the refusal and what Keep took, so that no later test starts registered.</summary>
+        public void PutBack()
+        {
+            RegisterAnswer = Refusal;
+            // lets an upload and the cloud size count it queues save their figures first
+            WaitFor(() => Service.OSSPutTaskState == 0 && Service.ZipTaskState == 0, 60);
+            Thread.Sleep(500);
+            LiteDbHelper.SaveCusInfo(keptCus);
+            Service.RegisterState = keptService;
+            if (main != null) main.RegisterState = keptClient;
         }
 
         public static string Api(string sign)

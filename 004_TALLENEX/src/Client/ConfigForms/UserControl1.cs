@@ -65,11 +65,8 @@ namespace TALLENEX.Client.ConfigForms
                 // Reverses the stored form so it matches the listed names. For example,
                 // ".\SQLEXPRESS" becomes "SQLEXPRESS" and "." becomes "MSSQLSERVER". If the name
                 // is not found, the index is -1 and nothing is selected.
-                string name = config.DataSource.Replace(".\\","").Replace(".","MSSQLSERVER");
-                int index = list.IndexOf(name);
+                int index = list.IndexOf(config.DataSource.Replace(".\\","").Replace(".","MSSQLSERVER"));
                 comboBox1.SelectedIndex = index;
-                // 实例不在列表中 (如 Mono 下无服务列表) 时显示保存的实例名
-                if (index < 0) comboBox1.Text = name;
             }
             catch (Exception)
             {
