@@ -114,7 +114,8 @@ namespace TALLENEX.Tests
         {
             string dir = StandIns.Work + "client2/", host = "http://127.0.0.1:" + (16439 + StandIns.Offset) + "/Api/?";
             Directory.CreateDirectory(dir);
-            foreach (var file in Directory.GetFiles(StandIns.Base, "*.dll").Concat(new[] { StandIns.Base + "TALLENEX.Client.exe" }))
+            // the libraries, not the settings database (TALLENEX.Extensi.dll) that the other programs have open
+            foreach (var file in Directory.GetFiles(StandIns.Base, "*.dll").Where(f => !f.Contains("TALLENEX.Extensi")).Concat(new[] { StandIns.Base + "TALLENEX.Client.exe" }))
             {
                 File.Copy(file, dir + Path.GetFileName(file), true);
             }

@@ -217,6 +217,8 @@ namespace TALLENEX.Tests
 
         public void Dispose()
         {
+            // ends the client's message loop before the runner exits
+            if (main != null) main.Invoke(new Action(System.Windows.Forms.Application.ExitThread));
             cloud.Close();
             foreach (var p in processes)
             {
