@@ -210,22 +210,14 @@ namespace TALLENEX.Tests
             Put("SYNC_Old_Db_20240103000000.tallezip", null, 1024 * 1024);
             Put("OTHER_Sales_20240103000000.tallenex", "other");
             Func<List<BackUpInfo>> synced = () => LiteDbHelper.GetBackUpInfoList().Where(c => c.OSSName.StartsWith("SYNC_")).OrderBy(c => c.BackUpTime).ToList();
-            int state = s.Client.RegisterState;
-            try
-            {
-                s.Client.RegisterState = -3;
-                StandIns.Call(s.Client, "同步云盘列表ToolStripMenuItem_Click", null, EventArgs.Empty);
-                System.Threading.Thread.Sleep(3000);
-                Assert.Single(synced());
+            s.Client.RegisterState = -3;
+            StandIns.Call(s.Client, "同步云盘列表ToolStripMenuItem_Click", null, EventArgs.Empty);
+            System.Threading.Thread.Sleep(3000);
+            Assert.Single(synced());
 
-                s.Client.RegisterState = 1;
-                StandIns.Call(s.Client, "LoadCloudFiles");
-                Assert.True(StandIns.WaitFor(() => synced().Count == 3, 20));
-            }
-            finally
-            {
-                s.Client.RegisterState = state;
-            }
+            s.Client.RegisterState = 1;
+            StandIns.Call(s.Client, "LoadCloudFiles");
+            Assert.True(StandIns.WaitFor(() => synced().Count == 3, 20));
             var added = synced().Take(2).ToList();
             Assert.Equal(new[] { "Sales", "Old_Db" }, added.Select(c => c.DbName));
             Assert.Equal(new DateTime(2024, 1, 2, 3, 4, 5), added[0].BackUpTime);

@@ -180,7 +180,6 @@ namespace TALLENEX.Tests
 
             var before = LiteDbHelper.GetBackUpConfig();
             var cus = LiteDbHelper.GetCusInfo();
-            int state = cus.State;
             cus.State = 10; // begins behind the registration check, in this test only
             LiteDbHelper.SaveCusInfo(cus);
             try
@@ -200,8 +199,6 @@ namespace TALLENEX.Tests
             finally
             {
                 Close(form);
-                cus.State = state;
-                LiteDbHelper.SaveCusInfo(cus);
                 LiteDbHelper.SaveBackUpConfig(before);
             }
         }

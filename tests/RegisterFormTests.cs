@@ -22,7 +22,6 @@ namespace TALLENEX.Tests
         {
             s = standIns;
             s.Keep();
-            StandIns.WaitFor(() => s.Client.InvokeRequired, 30);
         }
 
         public void Dispose()
@@ -118,23 +117,13 @@ namespace TALLENEX.Tests
             Close();
 
             var cus = LiteDbHelper.GetCusInfo();
-            string tel = cus.Tel;
             cus.CuId = 1;
             cus.Tel = "13800138000";
             LiteDbHelper.SaveCusInfo(cus);
-            try
-            {
-                form = Open(StandIns.Refusal);
-                Assert.Equal("13800138000", s.OnClient(() => form.Controls["text_tel"].Text));
-                Assert.Equal("手机号码已更改或和验证码不匹配", Press(form, "btn_submit", "text_cusname=Test Co", "text_linker=Zhang", "text_tel=13900139000"));
-                Close();
-            }
-            finally
-            {
-                cus.CuId = 0;
-                cus.Tel = tel;
-                LiteDbHelper.SaveCusInfo(cus);
-            }
+            form = Open(StandIns.Refusal);
+            Assert.Equal("13800138000", s.OnClient(() => form.Controls["text_tel"].Text));
+            Assert.Equal("手机号码已更改或和验证码不匹配", Press(form, "btn_submit", "text_cusname=Test Co", "text_linker=Zhang", "text_tel=13900139000"));
+            Close();
             lock (s.CloudCalls) Assert.DoesNotContain("RegisterTALLENEX", s.CloudCalls);
         }
     }

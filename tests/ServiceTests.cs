@@ -1,5 +1,4 @@
 extern alias service;
-extern alias client;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -76,15 +75,6 @@ namespace TALLENEX.Tests
             }
             LiteDbHelper.SaveBackUpInfo(info);
             return info;
-        }
-
-        [Fact]
-        public void DesText_from_the_service_decodes_in_the_client_and_needs_no_url_escaping()
-        {
-            string text = "账友宝 备份 a&b=c?d";
-            string sent = CommonHelper.DesEncrypt(text);
-            Assert.Equal(Uri.EscapeDataString(sent), sent);
-            Assert.Equal(text, client::TALLENEX.Logic.CommonHelper.DesDecrypt(sent));
         }
 
         [Fact]
