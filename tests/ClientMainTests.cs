@@ -57,10 +57,7 @@ namespace TALLENEX.Tests
 
         private static string ClientApi(string query)
         {
-            using (var web = new WebClient())
-            {
-                return web.DownloadString(StandIns.ClientHost + "sign=" + query);
-            }
+            return StandIns.Get(StandIns.ClientHost + "sign=" + query);
         }
 
         private static BackUpConfig Config(Action<BackUpConfig> change)
@@ -123,7 +120,7 @@ namespace TALLENEX.Tests
             var p = Process.Start(new ProcessStartInfo("mono", dir + "TALLENEX.Client.exe fromservice") { UseShellExecute = false, WorkingDirectory = dir });
             try
             {
-                Func<string, string> api = sign => { try { return new WebClient().DownloadString(host + "sign=" + sign); } catch (WebException) { return ""; } };
+                Func<string, string> api = sign => { try { return StandIns.Get(host + "sign=" + sign); } catch (WebException) { return ""; } };
                 Assert.True(StandIns.WaitFor(() => api("GetTime").StartsWith(DateTime.Today.Year + "-"), 60));
                 api("CloseMainForm");
                 Assert.True(p.WaitForExit(20000));
@@ -290,6 +287,12 @@ namespace TALLENEX.Tests
             s.Client.BeginInvoke(new Action(() => StandIns.Call(s.Client, "StartRunBackTask", 2)));
             Assert.StartsWith("单次不压缩需容量：", Answer("No"));
             Assert.False(LiteDbHelper.GetBackUpTaskRunState().State);
+
+            // a start that is not the user's own shows no box, also when the space suffices
+            calc(100);
+            Assert.True(Task.Run(() => StandIns.Call(s.Client, "StartRunBackTask", 1)).Wait(30000));
+            Assert.True(LiteDbHelper.GetBackUpTaskRunState().State);
+            StandIns.Call(s.Client, "StartRunBackTask", 1);
         }
 
         [Fact]
@@ -369,6 +372,9 @@ namespace TALLENEX.Tests
             Ui(() => { tray.ContextMenuStrip.Items[0].PerformClick(); return 0; });
             Assert.True(Ui(() => s.Client.Visible));
             Ui(() => { s.Client.Hide(); return 0; });
+            // a page in a browser cannot add the header the service sends: the window stays hidden
+            Assert.Equal("", StandIns.Get(StandIns.ClientHost + "sign=ShowMainForm", false));
+            Assert.False(Ui(() => s.Client.Visible));
 
             s.Client.BeginInvoke(new Action(() => tray.ContextMenuStrip.Items[1].PerformClick()));
             Assert.Equal("是否退出账友宝-云版？", Answer("No"));

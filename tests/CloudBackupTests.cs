@@ -120,7 +120,8 @@ namespace TALLENEX.Tests
         {
             string folder = StandIns.Work + "down";
             Directory.CreateDirectory(folder);
-            var first = Record("DOWN_Sales_20240101000000.tallenex", 10, "first backup", -2);
+            string content = "first backup" + new string(' ', 4084);
+            var first = Record("DOWN_Sales_20240101000000.tallenex", 10, content, -2);
             var second = Record("DOWN_Stock_20240101000001.tallenex", 10, "second backup", -1);
             var lost = Record("DOWN_Lost_20240101000002.tallenex");
             Registered();
@@ -133,19 +134,39 @@ namespace TALLENEX.Tests
                 return form.Visible || form.IsDisposed;
             }));
             Assert.Equal("全部下载完成", Answer(DialogResult.None));
-            Assert.Equal("first backup", File.ReadAllText(folder + "/DOWN_Sales_20240101000000.bak"));
+            Assert.Equal(content, File.ReadAllText(folder + "/DOWN_Sales_20240101000000.bak"));
             Assert.Equal("second backup", File.ReadAllText(folder + "/DOWN_Stock_20240101000001.bak"));
             Func<string, string> label = name => s.OnClient(() => form.Controls.Find(name + "_name", true)[0].Text);
             Assert.Equal("DOWN_Stock_20240101000001.bak　下载完成", label(second.OSSName));
             Assert.Equal("DOWN_Lost_20240101000002.bak　下载失败", label(lost.OSSName));
 
-            // the timer reads the current file's .tmp: half of the last object
-            File.WriteAllText(folder + "/DOWN_Sales_20240101000000.bak.tmp", "first ");
+            // the timer reads the current file's .tmp: half of the last object (the bar counts KB)
+            File.WriteAllText(folder + "/DOWN_Sales_20240101000000.bak.tmp", content.Substring(0, 2048));
             StandIns.Call(form, "Timer_Elapsed", null, null);
             Assert.Equal("DOWN_Sales_20240101000000.bak　下载进度：50.00%", label(first.OSSName));
-            Assert.Equal(6, s.OnClient(() => ((DSkinProgressBar)form.Controls.Find(first.OSSName + "_pross", true)[0]).Value));
+            Assert.Equal(2, s.OnClient(() => ((DSkinProgressBar)form.Controls.Find(first.OSSName + "_pross", true)[0]).Value));
             Answer();
             Assert.True(StandIns.WaitFor(() => form.IsDisposed, 10));
+
+            // an object above 2 GB opens the form too (its folder is missing, so it fails at once)
+            var huge = Record("HUGE_Sales_20240101000003.tallenex");
+            using (var file = File.Create(StandIns.Base + "oss-bucket/zybback/" + huge.OSSName)) file.SetLength(3L << 30);
+            try
+            {
+                Assert.Equal(3 << 20, s.OnClient(() =>
+                {
+                    form = new DownCloudFileForm(new List<Guid> { huge.id }, StandIns.Work + "missing");
+                    form.Show();
+                    return ((DSkinProgressBar)form.Controls.Find(huge.OSSName + "_pross", true)[0]).Maximum;
+                }));
+                Assert.Equal("全部下载完成", Answer(DialogResult.None));
+                Assert.Equal("HUGE_Sales_20240101000003.bak　下载失败", label(huge.OSSName));
+                Answer();
+            }
+            finally
+            {
+                File.Delete(StandIns.Base + "oss-bucket/zybback/" + huge.OSSName);
+            }
         }
 
         [Fact]

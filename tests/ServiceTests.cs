@@ -82,11 +82,16 @@ namespace TALLENEX.Tests
         {
             Config(c => { c.R_Day = true; c.R_Day_Hour = 3; });
             Assert.StartsWith(DateTime.Today.Year + "-", StandIns.Api("GetTime"));
+            // a page in a browser cannot add the header the programs send: it starts nothing
+            Assert.Equal("", StandIns.Get(StandIns.ServiceHost + "sign=RunBackUpTask", false));
+            Assert.False(LiteDbHelper.GetBackUpTaskRunState().State);
             Assert.Equal("ok", StandIns.Api("RunBackUpTask"));
             Assert.True(LiteDbHelper.GetBackUpTaskRunState().State);
             Assert.True(LiteDbHelper.GetNextBackUpTime().BackUpTime > DateTime.Now);
             Assert.Equal("ok", StandIns.Api("StopBackUpTask"));
             Assert.True(LiteDbHelper.GetNextBackUpTime().BackUpTime < DateTime.Today);
+            // stopped by the service itself, the schedule does not resume at the next start
+            Assert.False(LiteDbHelper.GetBackUpTaskRunState().State);
         }
 
         [Fact]
@@ -206,6 +211,29 @@ namespace TALLENEX.Tests
             Assert.Equal(20, LiteDbHelper.GetBackUpInfoById(old.id).State);
             Assert.Equal(10, LiteDbHelper.GetBackUpInfoById(recent.id).State);
             Assert.Equal(new[] { "DAY_2.tallenex", "DAY_3.tallenex" }, CloudKeys("DAY_"));
+
+            // ClearCatetory 1 with too little to clear: nothing goes and the upload fails.
+            Config(c => c.ClearCatetory = 1);
+            Capacity("BIG", 1, 1);
+            var kept = Record("BIG_1.tallenex", 10, DateTime.Now.AddHours(-1), 1);
+            using (var file = File.Create(StandIns.Work + "big.bak")) file.SetLength(50L << 20);
+            var big = Record("BIG_2.tallenex", 0, DateTime.Now, 50, StandIns.Work + "big.bak");
+            StandIns.Call(s.Service, "PutFileToOSS");
+            Assert.Equal(10, LiteDbHelper.GetBackUpInfoById(kept.id).State);
+            Assert.Equal("云盘空间不足", LiteDbHelper.GetBackUpInfoById(big.id).FailReason);
+            Assert.Equal(new[] { "BIG_1.tallenex" }, CloudKeys("BIG_"));
+        }
+
+        [Fact]
+        public void Database_size_and_status_queries_give_their_connections_back()
+        {
+            int before = StandIns.SqlConnections();
+            for (int i = 0; i < 5; i++)
+            {
+                Assert.True(MSSQLHelper.GetDBSize("Sales", "LOCAL") > 0);
+                Assert.Equal("ONLINE", MSSQLHelper.GetDbStatus("Sales", "LOCAL"));
+            }
+            Assert.InRange(StandIns.SqlConnections() - before, 0, 1);
         }
 
         [Fact]

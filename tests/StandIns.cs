@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -193,10 +194,25 @@ namespace TALLENEX.Tests
 
         public static string Api(string sign)
         {
+            return Get(ServiceHost + "sign=" + sign);
+        }
+
+        /// <summary>A GET as the programs' HttpHelper sends it, or (header false) as a page in a browser can.</summary>
+        public static string Get(string url, bool header = true)
+        {
             using (var web = new WebClient())
             {
-                return web.DownloadString(ServiceHost + "sign=" + sign);
+                if (header) web.Headers["X-Requested-With"] = "HttpHelper";
+                return web.DownloadString(url);
             }
+        }
+
+        /// <summary>Connections open from this machine to the SQL Server stand-in.</summary>
+        public static int SqlConnections()
+        {
+            string port = ":" + SqlPort.ToString("X4");
+            return File.ReadAllLines("/proc/net/tcp").Skip(1).Select(l => l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                .Count(f => f[2].EndsWith(port) && f[3] == "01");
         }
 
         public static object Call(object target, string method, params object[] args)

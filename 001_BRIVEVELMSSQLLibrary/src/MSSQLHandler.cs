@@ -801,8 +801,8 @@ namespace BRIVEVEL.MSSQL.Library
                 SqlCommand cmd = new SqlCommand(sql, conn);
                 conn.Open();
                 // The connection stays open after this returns. Closing or disposing the returned
-                // reader is left to the caller, and it is the only handle to this connection.
-                return cmd.ExecuteReader();
+                // reader, the only handle to this connection, closes the connection too.
+                return cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
             catch (System.Exception ex)
             {
@@ -828,9 +828,9 @@ namespace BRIVEVEL.MSSQL.Library
                 SqlCommand cmd = new SqlCommand(sql, conn);
                 cmd.Parameters.AddRange(param.ToArray());
                 conn.Open();
-                // As above, the open connection lives on with the returned reader and must be
-                // released by the caller.
-                return cmd.ExecuteReader();
+                // As above, the open connection lives on with the returned reader and is
+                // released when the caller closes it.
+                return cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
             catch (System.Exception ex)
             {

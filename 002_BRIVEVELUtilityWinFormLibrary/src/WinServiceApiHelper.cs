@@ -54,7 +54,7 @@ namespace BRIVEVEL.Utility.WinForm.Library
             // WTSQueryUserToken only succeeds when the caller runs as LocalSystem, as a service
             // normally does. It gets the token of the user at the physical console, so the process
             // starts on that user's desktop instead of session 0.
-            WinApi.WTSQueryUserToken(WinApi.WTSGetActiveConsoleSessionId(),out hToken);
+            bool hasUserToken = WinApi.WTSQueryUserToken(WinApi.WTSGetActiveConsoleSessionId(),out hToken);
             // CreateProcessAsUser needs a primary token, so the session token is duplicated as
             // TokenPrimary with full access.
             WinApi.DuplicateTokenEx(hToken, GENERIC_ALL_ACCESS, ref saProcess, (int)WinApi.SECURITY_IMPERSONATION_LEVEL.SecurityIdentification, (int)WinApi.TOKEN_TYPE.TokenPrimary, ref hUserTokenDup);
@@ -69,8 +69,8 @@ namespace BRIVEVEL.Utility.WinForm.Library
              ref saProcess,
              ref saProcess,
               false,
-             0,
-             IntPtr.Zero,
+             0x400,//CREATE_UNICODE_ENVIRONMENT: pEnv is the console user's environment
+             pEnv,
              null,
              ref si,
              ref pi))
@@ -93,6 +93,14 @@ namespace BRIVEVEL.Utility.WinForm.Library
             if (hUserTokenDup != IntPtr.Zero)
             {
                 WinApi.CloseHandle(hUserTokenDup);
+            }
+            if (hasUserToken)
+            {
+                WinApi.CloseHandle(hToken);
+            }
+            if (pEnv != IntPtr.Zero)
+            {
+                WinApi.DestroyEnvironmentBlock(pEnv);
             }
         }
 
@@ -254,7 +262,7 @@ namespace BRIVEVEL.Utility.WinForm.Library
                 //因为 Environment.SpecialFolder.Personal 只有XP有效果，其他Win7、Win8都返回C:\Windows\System32要处理。
                 string path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                 //其他异常检查、兼容。
-                if (string.IsNullOrEmpty(path))//为空的时候，
+                if (string.IsNullOrEmpty(path) || path.ToLower().StartsWith(@"c:\windows\system32"))//为空的时候，
                 {
                     string sid = "";
                     WindowsIdentity wid = WindowsIdentity.GetCurrent();
@@ -275,11 +283,11 @@ namespace BRIVEVEL.Utility.WinForm.Library
                             // account name as returned by WindowsIdentity.Name.
                             if (Directory.Exists(@"C:\Documents and Settings"))
                             {
-                                path = @"C:\Documents and Settings\" + wid.Name + @"\My Documents";
+                                path = @"C:\Documents and Settings\" + wid.Name.Substring(wid.Name.LastIndexOf('\\') + 1) + @"\My Documents";
                             }
                             else
                             {
-                                path = @"C:\Users\" + wid.Name + @"\Documents";
+                                path = @"C:\Users\" + wid.Name.Substring(wid.Name.LastIndexOf('\\') + 1) + @"\Documents";
                             }
                         }
                     }
@@ -319,11 +327,11 @@ namespace BRIVEVEL.Utility.WinForm.Library
                 if (deviceID == diskName)
                 {
                     ManagementObjectSearcher deviceDirve =
-                        new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive");
+                        new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive WHERE Index = " + hardDisk);
                     foreach (ManagementObject b in deviceDirve.Get())
                     {
-                        // Only the first Win32_DiskDrive row returned is read here. The search
-                        // stops after it.
+                        // Only the disk drive holding the partition ("Disk #1" gives Index 1) is
+                        // read here. The search stops after it.
                         diskSN = parseSerialFromDeviceID2(b["PNPDeviceID"].ToString());
                         break;
                     }
@@ -401,6 +409,7 @@ namespace BRIVEVEL.Utility.WinForm.Library
             {
                 bFlag = false;
             }
+            pingSender.Dispose();
             return bFlag;
         }
 
@@ -616,6 +625,8 @@ namespace BRIVEVEL.Utility.WinForm.Library
                 myProcess.StartInfo.RedirectStandardError = true;
                 myProcess.StartInfo.CreateNoWindow = !showwindow;
                 myProcess.Start();
+                // Standard error is drained in the background; a full error pipe would block cmd.exe.
+                myProcess.BeginErrorReadLine();
                 foreach (var item in commands)
                 {
                     myProcess.StandardInput.WriteLine(item);
@@ -628,6 +639,7 @@ namespace BRIVEVEL.Utility.WinForm.Library
                 // pipe buffer fills.
                 string standardOutput = myProcess.StandardOutput.ReadToEnd();
                 myProcess.WaitForExit();
+                myProcess.Close();
                 return standardOutput;
             }
             catch (Exception ex)

@@ -168,7 +168,7 @@ namespace SqlServer
             Add("USE master;BACKUP DATABASE {db} TO Disk={path}", Backup);
             Add("USE master;BACKUP DATABASE {db} TO Disk={path} WITH CHECKSUM", Backup);
             // 日志收缩: the databases have no log content, so it only checks the database can be opened.
-            Add("USE {db} declare @DB_LOG nvarchar(300) select @DB_LOG=name from SYS.database_files where type_desc='LOG' USE [master] ALTER DATABASE {db} SET RECOVERY SIMPLE WITH NO_WAIT ALTER DATABASE {db} SET RECOVERY SIMPLE USE {db} DBCC SHRINKFILE (@DB_LOG , 11, TRUNCATEONLY) ALTER DATABASE {db} SET RECOVERY FULL WITH NO_WAIT ALTER DATABASE {db} SET RECOVERY FULL", Shrink);
+            Add("USE {db} declare @DB_LOG nvarchar(300) select @DB_LOG=name from SYS.database_files where type_desc='LOG' declare @Recovery nvarchar(60) select @Recovery=convert(nvarchar(60),DATABASEPROPERTYEX(DB_NAME(),'Recovery')) USE [master] ALTER DATABASE {db} SET RECOVERY SIMPLE WITH NO_WAIT ALTER DATABASE {db} SET RECOVERY SIMPLE USE {db} DBCC SHRINKFILE (@DB_LOG , 11, TRUNCATEONLY) IF @Recovery<>'SIMPLE' BEGIN ALTER DATABASE {db} SET RECOVERY FULL WITH NO_WAIT ALTER DATABASE {db} SET RECOVERY FULL END", Shrink);
             Add("USE {db} declare @id int select @id=fileid from sysfiles as t1 where t1.name like '%_Log%' DBCC SHRINKFILE(@id)", Shrink);
         }
 

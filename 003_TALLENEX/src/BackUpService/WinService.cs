@@ -459,6 +459,9 @@ namespace TALLENEX.BackUpService
                     nexttime.BackUpTime = DateTime.Today.AddDays(-1);
                     LiteDbHelper.SaveNextBackUpTime(nexttime);
                 }
+                var run_state = LiteDbHelper.GetBackUpTaskRunState();
+                run_state.State = false;
+                LiteDbHelper.SaveBackUpTaskRunState(run_state);
                 this.SendCancelBackUpInfoToServer();
                 this.SendRunStateToSocket(0);
                 Log.WriteLog("---------停止备份---------", true);
@@ -940,7 +943,7 @@ namespace TALLENEX.BackUpService
                 }
                 else if (backupconfig.R_Month)
                 {
-                    DateTime months = new DateTime(today.Year, today.Month, backupconfig.R_Month_Day);
+                    DateTime months = new DateTime(today.Year, today.Month, Math.Min(backupconfig.R_Month_Day, DateTime.DaysInMonth(today.Year, today.Month)));
                     var newtime = months.AddHours(backupconfig.R_Month_Hour).AddMinutes(backupconfig.R_Month_Minute).AddSeconds(now.Second);
                     if (newtime > now)
                     {
@@ -1371,9 +1374,12 @@ namespace TALLENEX.BackUpService
         /// </summary>
         private void PutFileToOSS()
         {
-            if (this.OSSPutTaskState == 10)
-                return;
-            this.OSSPutTaskState = 10;
+            lock (this)
+            {
+                if (this.OSSPutTaskState == 10)
+                    return;
+                this.OSSPutTaskState = 10;
+            }
             var okey = CommonHelper.OKey;
             var osecret = CommonHelper.OSecret;
             var backupconfig = LiteDbHelper.GetBackUpConfig();
@@ -1421,6 +1427,7 @@ namespace TALLENEX.BackUpService
                                     if (finalfilelenght >= unusedspace) { shouldback = false; }
                                     else
                                     {
+                                        shouldback = false;
                                         long deletespace = 0;
                                         foreach (var info in notputbackupinfolist.OrderBy(c => c.BackUpTime))
                                         {
@@ -1608,11 +1615,18 @@ namespace TALLENEX.BackUpService
                 this.OSSPutTaskState = 0;
                 //每次上传完成都通知前台刷新服务器数据
                 HttpHelper.HttpGet(CommonHelper.ClientHost + "sign=RefreshBackUpInfo");
-                //计算空间
-                var cusinfo = LiteDbHelper.GetCusInfo();
-                var lastsize = OSSHelper.GetListObjectAll(backupconfig.EndPointHost, backupconfig.BucketName, okey, osecret, cusinfo.SN + "_").Sum(c => c.Size) / 1024 / 1024 + 1;
-                cusinfo.LastSize = cusinfo.AllSize * 1024 - lastsize;
-                LiteDbHelper.SaveCusInfo(cusinfo);
+                try
+                {
+                    //计算空间
+                    var cusinfo = LiteDbHelper.GetCusInfo();
+                    var lastsize = OSSHelper.GetListObjectAll(backupconfig.EndPointHost, backupconfig.BucketName, okey, osecret, cusinfo.SN + "_").Sum(c => c.Size) / 1024 / 1024 + 1;
+                    cusinfo.LastSize = cusinfo.AllSize * 1024 - lastsize;
+                    LiteDbHelper.SaveCusInfo(cusinfo);
+                }
+                catch (Exception ex)
+                {
+                    Log.WriteLog("上传后计算云盘空间异常:" + ex.Message);
+                }
             }
         }
 
@@ -1688,8 +1702,9 @@ namespace TALLENEX.BackUpService
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.WriteLog("按天清理云盘文件异常:" + ex.Message);
             }
         }
 
@@ -1887,6 +1902,10 @@ namespace TALLENEX.BackUpService
                             ClientSocket.Close();
                             ClientSocket.Dispose();
                         }
+                        else if (ClientSocket != null)
+                        {
+                            ClientSocket.Close();
+                        }
                         IPEndPoint iPEndPoint = new IPEndPoint(IPAddress.Parse(cusinfo.SocketIp), Convert.ToInt32(cusinfo.SocketPort));
                         ClientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                         ClientSocket.Connect(iPEndPoint);
@@ -1941,6 +1960,13 @@ namespace TALLENEX.BackUpService
                 {
                     int lenght = so.EndReceive(a);
                     a.AsyncWaitHandle.Close();
+                    if (lenght == 0)
+                    {
+                        //服务端关闭链接时 重新链接
+                        so.Close();
+                        this.CreateSocketTask();
+                        return;
+                    }
                     this.CreateSocketReceiveTask(so);//创建下一个监听
                     if (lenght > 0)
                     {
@@ -2173,6 +2199,9 @@ namespace TALLENEX.BackUpService
                 try
                 {
                     string sign = http.Request.QueryString["sign"];
+                    // The client sends this header; a web page cannot add it to a request to this
+                    // host without the listener's consent, so a browser's request runs no command.
+                    if (http.Request.Headers["X-Requested-With"] == null) sign = "";
                     string resultStr = "";
                     byte[] bytes = null;
                     string ctype = "application/text";

@@ -28,8 +28,8 @@ namespace TALLENEX.Logic
                 Connection = ConnectionType.Shared,
             };
             // Each call opens its own LiteDatabase instance. Every helper below gets a fresh
-            // instance per operation; the shared connection lets the service and the client use
-            // the file at the same time.
+            // instance per operation and disposes it when done; the shared connection lets the
+            // service and the client use the file at the same time.
             return new LiteDatabase(connectionString);
         }
 
@@ -41,7 +41,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static SqlConnConfig GetSqlConnConfig(string examole_name = "")
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var sql = liteDb.GetCollection<SqlConnConfig>();
@@ -61,7 +61,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static List<SqlConnConfig> GetSqlConnConfigList(bool? state = null)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var sql = liteDb.GetCollection<SqlConnConfig>();
@@ -86,7 +86,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool SaveSqlConnConfig(SqlConnConfig config)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var sql = liteDb.GetCollection<SqlConnConfig>();
@@ -111,7 +111,7 @@ namespace TALLENEX.Logic
         }
         public static bool SaveSqlConnConfig(List<SqlConnConfig> config)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var sql = liteDb.GetCollection<SqlConnConfig>();
@@ -142,7 +142,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool DeleteSqlConnConfig(List<Guid> id)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var sql = liteDb.GetCollection<SqlConnConfig>();
@@ -164,7 +164,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static BackUpConfig GetBackUpConfig()
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpConfig>();
@@ -209,7 +209,7 @@ namespace TALLENEX.Logic
 
         public static bool SaveBackUpConfig(BackUpConfig config)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpConfig>();
@@ -281,7 +281,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static List<DbInfo> GetDbInfoList()
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<DbInfo>();
@@ -294,7 +294,7 @@ namespace TALLENEX.Logic
         }
         public static bool AddDbInfo(DbInfo data)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<DbInfo>();
@@ -314,7 +314,7 @@ namespace TALLENEX.Logic
 
         public static bool AddDbInfo(List<DbInfo> data, bool isClear = true)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<DbInfo>();
@@ -362,7 +362,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool DeleteDbInfo(string exampleName, string dbName)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<DbInfo>();
@@ -376,7 +376,7 @@ namespace TALLENEX.Logic
         }
         public static bool DeleteDbInfo(List<string> exampleName)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<DbInfo>();
@@ -393,7 +393,7 @@ namespace TALLENEX.Logic
 
         public static bool DeleteDbInfo(Guid id)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<DbInfo>();
@@ -408,7 +408,7 @@ namespace TALLENEX.Logic
 
         public static bool DeleteDbInfo(List<DbInfo> data)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<DbInfo>();
@@ -427,7 +427,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool DeleteAllDbInfo()
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<DbInfo>();
@@ -449,7 +449,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static List<DbInfo> GetOutDbInfoList()
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<DbInfo>("OutDbInfo");
@@ -469,7 +469,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool AddOutDbInfo(List<DbInfo> data, bool isClear = true)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 // Excluded databases use a separately named collection ("OutDbInfo") with the same
@@ -506,7 +506,7 @@ namespace TALLENEX.Logic
 
         public static bool AddOutDbInfo(DbInfo data)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<DbInfo>("OutDbInfo");
@@ -531,7 +531,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool DeleteOutDbInfo(string exampleName, string dbName)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<DbInfo>("OutDbInfo");
@@ -545,7 +545,7 @@ namespace TALLENEX.Logic
         }
         public static bool DeleteOutDbInfo(Guid Id)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
 
             try
             {
@@ -568,7 +568,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static BackUpTaskRunState GetBackUpTaskRunState()
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpTaskRunState>();
@@ -600,7 +600,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool SaveBackUpTaskRunState(BackUpTaskRunState state)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpTaskRunState>();
@@ -634,7 +634,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static BackUpInfo GetBackUpInfoById(Guid id)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
@@ -648,7 +648,7 @@ namespace TALLENEX.Logic
 
         public static List<BackUpInfo> GetBackUpInfoById(List<Guid> id)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
@@ -669,7 +669,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static List<BackUpInfo> GetBackUpInfoList(Query query = null)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
@@ -699,7 +699,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static List<BackUpInfo> GetBackUpInfoListByBackUpId(Guid backupid, int? state = null)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
@@ -724,7 +724,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static List<BackUpInfo> GetBackUpInfoListByState(int state)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
@@ -741,7 +741,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static List<BackUpInfo> GetWaitZipBackUpInfoList()
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
@@ -760,7 +760,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static List<BackUpInfo> GetWaitPutOSSBackUpInfo()
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
@@ -780,7 +780,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool SaveBackUpInfo(BackUpInfo data)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
@@ -808,7 +808,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool SaveBackUpInfo(List<BackUpInfo> data)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
@@ -840,7 +840,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool DeleteBackUpInfo(Guid id)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
@@ -859,7 +859,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool DeleteBackUpInfo(List<Guid> id)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
@@ -878,7 +878,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool DeleteBackUpInfo(DateTime CreateTime)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
@@ -902,7 +902,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static ServerBackUpInfo GetServerBackUpInfo(Guid backupid)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<ServerBackUpInfo>();
@@ -920,7 +920,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool SaveServerBackUpInfo(ServerBackUpInfo data)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<ServerBackUpInfo>();
@@ -948,7 +948,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool DeleteServerBackUpInfo(Guid backupid)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<ServerBackUpInfo>();
@@ -969,7 +969,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static NextBackUpTime GetNextBackUpTime()
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<NextBackUpTime>();
@@ -989,7 +989,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool SaveNextBackUpTime(NextBackUpTime data)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<NextBackUpTime>();
@@ -1019,7 +1019,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static CusInfo GetCusInfo()
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<CusInfo>();
@@ -1046,7 +1046,7 @@ namespace TALLENEX.Logic
 
         public static bool SaveCusInfo(CusInfo cus)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<CusInfo>();
@@ -1069,7 +1069,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static CloudServerEndPoint GetEndPoint(Guid id)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<CloudServerEndPoint>();
@@ -1086,7 +1086,7 @@ namespace TALLENEX.Logic
         {
             try
             {
-                var liteDb = GetDb();
+                using var liteDb = GetDb();
                 var db = liteDb.GetCollection<CloudServerEndPoint>();
                 return db.FindOne(c => c.BucketName == BucketName && c.EndPointHost == EndPointHost);
             }
@@ -1102,7 +1102,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static List<CloudServerEndPoint> GetEndPoint()
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<CloudServerEndPoint>();
@@ -1225,7 +1225,7 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static bool SaveEndPoint(CloudServerEndPoint data)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<CloudServerEndPoint>();
@@ -1250,7 +1250,7 @@ namespace TALLENEX.Logic
 
         public static bool SaveEndPointById(CloudServerEndPoint data)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<CloudServerEndPoint>();
@@ -1272,7 +1272,7 @@ namespace TALLENEX.Logic
 
         public static bool SaveEndPoint(List<CloudServerEndPoint> data)
         {
-            var liteDb = GetDb();
+            using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<CloudServerEndPoint>();
@@ -1309,7 +1309,7 @@ namespace TALLENEX.Logic
         {
             try
             {
-                var liteDb = GetDb();
+                using var liteDb = GetDb();
                 var db = liteDb.GetCollection<CloudServerEndPoint>();
                 // Only the first record that matches bucket and host is removed. A missing record
                 // still returns true.
@@ -1333,7 +1333,7 @@ namespace TALLENEX.Logic
         {
             try
             {
-                var liteDb = GetDb();
+                using var liteDb = GetDb();
                 var db = liteDb.GetCollection<DebugTask>();
                 // This returns the number of records with that Id. -1 means the read failed, so it
                 // can be told apart from 0.
@@ -1353,7 +1353,7 @@ namespace TALLENEX.Logic
         {
             try
             {
-                var liteDb = GetDb();
+                using var liteDb = GetDb();
                 var db = liteDb.GetCollection<DebugTask>();
                 // The record is inserted only when its Id is absent. An existing record is never
                 // changed, and the method still returns true.

@@ -74,7 +74,7 @@ namespace TALLENEX.Logic
             }
             else
             {
-                connstr = "Data Source=" + config.DataSource + config.Port + ";User Id=" + config.UserId + ";PassWord=" + config.Password + ";";
+                connstr = "Data Source=" + config.DataSource + config.Port + ";User Id=" + config.UserId + ";PassWord='" + (config.Password ?? "").Replace("'", "''") + "';";
             }
             return new SqlConnection(connstr);
         }
@@ -194,11 +194,11 @@ namespace TALLENEX.Logic
                 {
                     return "主机空间不足";
                 }
-                else if (log_message.Contains("数据库'" + dbname + "'离线") || log_message.Contains("数据库'" + dbname + "'脱机"))
+                else if (log_message.Contains("数据库'" + dbname.Replace(" ", "") + "'离线") || log_message.Contains("数据库'" + dbname.Replace(" ", "") + "'脱机"))
                 {
                     return "账套脱机";
                 }
-                else if (log_message.Contains("数据库'" + dbname + "'不存在") || log_message.Contains("没有找到具有该名称的条目"))
+                else if (log_message.Contains("数据库'" + dbname.Replace(" ", "") + "'不存在") || log_message.Contains("没有找到具有该名称的条目"))
                 {
                     return "账套不存在";
                 }
@@ -231,7 +231,9 @@ namespace TALLENEX.Logic
                            + ") as size";
                 SqlCommand cmd = new SqlCommand(sql, conn);
                 conn.Open();
-                return Convert.ToDouble(cmd.ExecuteScalar());
+                double size = Convert.ToDouble(cmd.ExecuteScalar());
+                conn.Close();
+                return size;
             }
             catch (Exception e)
             {
@@ -261,12 +263,12 @@ namespace TALLENEX.Logic
                 cmd.Parameters.AddWithValue("@dbname", db_name ?? "");
                 conn.Open();
                 object result = cmd.ExecuteScalar();
-                if (result != null)
+                conn.Close();
+                // A NULL from SQL (no such database) comes back as DBNull rather than null.
+                if (result != null && result != DBNull.Value)
                 {
                     return result.ToString();
                 }
-                // A NULL from SQL comes back as DBNull rather than null, so this line is reached
-                // only when the result set has no row.
                 return "fail";
             }
             catch (Exception e)
@@ -401,17 +403,21 @@ namespace TALLENEX.Logic
                 else
                 {
                     // Switching to SIMPLE recovery lets the log be truncated before the shrink,
-                    // and the database is then returned to FULL. The shrink target is 11 MB.
+                    // and a database that was not in SIMPLE recovery is then returned to FULL.
+                    // The shrink target is 11 MB.
                     sql = "USE  @p1\r\n" +
                         "declare  @DB_LOG nvarchar(300)   \r\n" +
                         "select @DB_LOG=name from SYS.database_files where type_desc='LOG'  \r\n" +
+                        "declare @Recovery nvarchar(60) \r\n" +
+                        "select @Recovery=convert(nvarchar(60),DATABASEPROPERTYEX(DB_NAME(),'Recovery')) \r\n" +
                         "USE [master] \r\n" +
                         "ALTER DATABASE @p1 SET RECOVERY SIMPLE WITH NO_WAIT \r\n" +
                         "ALTER DATABASE @p1 SET RECOVERY SIMPLE \r\n" +
                         "USE @p1 \r\n" +
                         "DBCC SHRINKFILE (@DB_LOG , 11, TRUNCATEONLY) \r\n" +
+                        "IF @Recovery<>'SIMPLE' BEGIN \r\n" +
                         "ALTER DATABASE @p1 SET RECOVERY FULL WITH NO_WAIT \r\n" +
-                        "ALTER DATABASE @p1 SET RECOVERY FULL";
+                        "ALTER DATABASE @p1 SET RECOVERY FULL END";
                     sql = sql.Replace("@p1", "[" + dbname.Replace("]", "]]") + "]");
                 }
                 conn.Open();

@@ -156,7 +156,7 @@ namespace TALLENEX.Logic
             }
             catch (Exception e)
             {
-
+                Log.WriteLog("设置生命周期失败:" + e.Message);
             }
         }
 
@@ -233,7 +233,7 @@ namespace TALLENEX.Logic
                     data.AddRange(result.ObjectSummaries);
 
                 }
-               while (hasnext);
+               while (hasnext && isFindAll);
                 return data;
             }
             catch (Exception e)
@@ -259,6 +259,7 @@ namespace TALLENEX.Logic
             }
             catch (Exception e)
             {
+                Log.WriteLog("删除对象失败:" + e.Message);
             }
         }
         /// <summary>

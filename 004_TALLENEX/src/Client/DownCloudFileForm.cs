@@ -94,14 +94,14 @@ namespace TALLENEX.Client
                 OssObject ossObject = OSSHelper.GetObject(backUpConfig.EndPointHost, backUpConfig.BucketName, okey, osecert, itme.OSSName);
                 if (ossObject != null)
                 {
-                    // The object length serves both as the bar's Maximum and, saved in
-                    // OSSPutCount, as the divisor for the percentage. Convert.ToInt32 throws for
-                    // lengths above int.MaxValue.
-                    pross.Maximum = Convert.ToInt32(ossObject.ContentLength);
-                    itme.OSSPutCount = Convert.ToInt32(ossObject.ContentLength);//将长度保存起来，程序可后做随便用
+                    // The object length in KB is the bar's Maximum, so that objects above 2 GB fit
+                    // its int range; saved in OSSFileLength, the length in bytes is the divisor
+                    // for the percentage.
+                    pross.Maximum = Convert.ToInt32(ossObject.ContentLength / 1024);
+                    itme.OSSFileLength = ossObject.ContentLength;//将长度保存起来，程序可后做随便用
                 }
                 else {
-                    // When the object cannot be fetched, OSSPutCount keeps whatever value it
+                    // When the object cannot be fetched, OSSFileLength keeps whatever value it
                     // already had and the bar has no range.
                     pross.Maximum = 0;
                 }
@@ -152,7 +152,7 @@ namespace TALLENEX.Client
                                 if (lab_bak.Count() > 0) {
                                     (lab_bak[0] as DSkinLabel).Text = now_down_back.OSSName.Replace(".tallenex", ".bak") + "　下载完成";
                                     var pross = down_panel.Controls.Find(now_down_back.OSSName+"_pross",true)[0] as DSkinProgressBar;
-                                    pross.Value = Convert.ToInt32( now_down_back.OSSPutCount);
+                                    pross.Value = Convert.ToInt32( now_down_back.OSSFileLength / 1024);
                                     pross.Refresh();
                                 }
                             }));
@@ -213,13 +213,13 @@ namespace TALLENEX.Client
                             // Fraction of the file received, taken from the size of the ".tmp"
                             // file over the length read at load. For example, 5,242,880 of
                             // 10,485,760 bytes gives 0.5, which is shown as 50.00%.
-                            decimal a = (decimal)file.Length * 1.0m / ((decimal)now_down_back.OSSPutCount * 1.0m);
+                            decimal a = (decimal)file.Length * 1.0m / ((decimal)now_down_back.OSSFileLength * 1.0m);
                             decimal b = Math.Round(a, 4) * 100;
                             (lab_name[0] as DSkinLabel).Text = now_down_back.OSSName.Replace(".tallenex", ".bak") + "　下载进度：" + b.ToString("0.00") + "%";
                             var pross = down_panel.Controls.Find(now_down_back.OSSName + "_pross", true)[0] as DSkinProgressBar;
-                            // The bar's Maximum was set to the full object length, so the byte
-                            // count on disk can be used directly as the bar's Value.
-                            pross.Value = Convert.ToInt32(file.Length);
+                            // The bar's Maximum was set to the full object length in KB, so the
+                            // KB count on disk is the bar's Value.
+                            pross.Value = Convert.ToInt32(file.Length / 1024);
                             pross.Refresh();
                         }
                     }));
@@ -246,6 +246,8 @@ namespace TALLENEX.Client
                 // behind in the tray.
                 this.notifyIcon1.Visible = false;
                 notifyIcon1.Dispose();
+                timer.Stop();
+                timer.Dispose();
             }
 
         }

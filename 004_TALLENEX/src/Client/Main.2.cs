@@ -234,7 +234,7 @@ namespace TALLENEX.Client
                 }
                 catch (Exception ex)
                 {
-
+                    Log.WriteLog("加载数据库实例异常:" + ex.Message);
                 }
             });
         }
@@ -276,11 +276,11 @@ namespace TALLENEX.Client
                         if (service.Status == ServiceControllerStatus.Paused || service.Status == ServiceControllerStatus.PausePending || service.Status == ServiceControllerStatus.Stopped || service.Status == ServiceControllerStatus.StopPending)
                         {
                             service.Start();
-                            service.WaitForStatus(ServiceControllerStatus.Running);
+                            service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                         }
                         else if (service.Status == ServiceControllerStatus.ContinuePending || service.Status == ServiceControllerStatus.StartPending)
                         {
-                            service.WaitForStatus(ServiceControllerStatus.Running);
+                            service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                         }
                         return true;
                     }
@@ -396,6 +396,7 @@ namespace TALLENEX.Client
                             this.r_wechatremind.Checked = false;
                             WechatQRForm currentForm = new WechatQRForm();
                             currentForm.ShowDialog();
+                            currentForm.Dispose();
                            
                                 rsp = HttpHelper.HttpPost("http://backup-service.example/ZYTService/CheckBindState", nv,30);
                                 if (rsp == "true")

@@ -591,7 +591,7 @@ namespace TALLENEX.Client
                                 }
                             }
                         }
-                        else
+                        else if (category == 2)
                         {
                             MessageBox.Show("单次不压缩需容量：" + singledbsize + "M。");
                         }

@@ -170,6 +170,9 @@ namespace TALLENEX.Client
                 try
                 {
                     string sign = request.Request.QueryString["sign"];
+                    // The service sends this header; a web page cannot add it to a request to this
+                    // host without the listener's consent, so a browser's request runs no command.
+                    if (request.Request.Headers["X-Requested-With"] == null) sign = "";
                     string response_content = "";
                     byte[] response_bytes = null;
                     string response_content_type = "application/text";

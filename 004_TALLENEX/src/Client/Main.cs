@@ -394,7 +394,8 @@ namespace TALLENEX.Client
                     {
                     }
                 }
-                SetServiceToClientState(2);
+                // told before the exit, or the service's watchdog starts the client again
+                HttpHelper.HttpGet(CommonHelper.ServiceHost + "sign=ClientStateListenerStop", 60000);
                 notifyIcon1.Dispose();
                 Environment.Exit(Environment.ExitCode);
             }
@@ -445,8 +446,9 @@ namespace TALLENEX.Client
                     MessageBox.Show("执行完成");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show("删除服务失败:" + ex.Message);
             }
         }
         private void 同步云盘列表ToolStripMenuItem_Click(object sender, EventArgs e)

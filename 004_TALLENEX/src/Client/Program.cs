@@ -36,6 +36,8 @@ namespace TALLENEX.Client
                     Application.EnableVisualStyles();
                     Application.SetCompatibleTextRenderingDefault(false);
                     Application.Run(new Main(args));
+                    // keeps the mutex from being collected (and released) while the window is open
+                    GC.KeepAlive(m);
                 }
                 else
                 {
@@ -44,6 +46,8 @@ namespace TALLENEX.Client
                     processStartInfo.WorkingDirectory = Environment.CurrentDirectory;
                     processStartInfo.FileName = Application.ExecutablePath;
                     processStartInfo.Verb = "RunAs";
+                    // the elevated copy must find the mutex free
+                    m.Close();
                     try
                     {
                         Process.Start(processStartInfo);

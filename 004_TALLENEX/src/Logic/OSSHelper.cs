@@ -141,8 +141,9 @@ namespace TALLENEX.Logic
                 request.AddLifecycleRule(rule);
                 client.SetBucketLifecycle(request);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Log.WriteLog("设置生命周期失败:" + e.Message);
             }
         }
 
@@ -217,7 +218,7 @@ namespace TALLENEX.Logic
 
                     objects.AddRange(listObjectResult.ObjectSummaries);
 
-                } while (istruncated);
+                } while (istruncated && isFindAll);
 
                 return objects;
             }
@@ -242,9 +243,9 @@ namespace TALLENEX.Logic
                 OssClient client = new OssClient(endpoint, accessKeyId, accessKeySecret);
                 client.DeleteObject(bucketName, objectName);
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                
+                Log.WriteLog("删除对象失败:" + e.Message);
             }
         }
 

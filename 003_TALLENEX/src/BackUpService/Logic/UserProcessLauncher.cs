@@ -190,6 +190,7 @@ namespace TALLENEX.BackUpService.Logic
                 out processInformation))
             {
                 int lastError = Marshal.GetLastWin32Error();
+                DestroyEnvironmentBlock(enviroment);
                 CloseHandle(tokenHandle);
                 CloseHandle(duplicateTokenHandle);
                 throw new System.ComponentModel.Win32Exception(lastError);

@@ -130,7 +130,7 @@ namespace TALLENEX.Client.ConfigForms
             }
             else
             {
-                connStr = "Data Source=" + dataSource + port + ";User Id=" + textBox2.Text.Trim() + ";PassWord=" + textBox3.Text.Trim() + ";";
+                connStr = "Data Source=" + dataSource + port + ";User Id=" + textBox2.Text.Trim() + ";PassWord='" + textBox3.Text.Trim().Replace("'", "''") + "';";
                 config.VerifyType = 2;
                 config.IntegratedSecurity = "";
             }

@@ -221,6 +221,10 @@ namespace TALLENEX.Client.ConfigForms
                      config.IsBucketInfoToServer = true;
                      LiteDbHelper.SaveBackUpConfig(config);
                  }
+                 else
+                 {
+                     this.Invoke(new Action(() => MessageBox.Show("线路保存失败:" + result, "信息", MessageBoxButtons.OK)));
+                 }
              });
             task.Start();
         }
