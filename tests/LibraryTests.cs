@@ -12,10 +12,6 @@ namespace TALLENEX.Tests
     [Collection("stand-ins")]
     public class LibraryTests
     {
-        public LibraryTests(StandIns standIns)
-        {
-        }
-
         [Fact]
         public void A_closed_data_reader_gives_its_connection_back()
         {
@@ -41,7 +37,7 @@ namespace TALLENEX.Tests
             // cmd.exe here is the machine's shell, which reads the commands from its input as cmd.exe does
             string dir = StandIns.Work + "shell/";
             Directory.CreateDirectory(dir);
-            if (!File.Exists(dir + "cmd.exe")) File.Copy("/bin/sh", dir + "cmd.exe");
+            File.Copy("/bin/sh", dir + "cmd.exe");
             string path = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
             try
