@@ -16,7 +16,7 @@ using Xunit;
 
 namespace TALLENEX.Tests
 {
-    /// <summary>The tray client's main window (jobs C1-C5, C9, C10) as the fixture starts it with fromservice.</summary>
+    /// <summary>The tray client's main window, its tray icon and HTTP API as the fixture starts it with fromservice.</summary>
     [Collection("stand-ins")]
     public class ClientMainTests : IDisposable
     {
@@ -89,7 +89,7 @@ namespace TALLENEX.Tests
             return text;
         }
 
-        // C1 start
+        // start
 
         [Fact]
         public void Starts_hidden_and_a_second_start_without_arguments_shows_the_window()
@@ -131,7 +131,7 @@ namespace TALLENEX.Tests
             }
         }
 
-        // C2 instances
+        // instances
 
         [Fact]
         public void Ticking_an_instance_or_select_all_saves_its_state_and_refreshes_the_chosen_list()
@@ -169,7 +169,7 @@ namespace TALLENEX.Tests
             Assert.Equal(1, Ui(() => My<DSkinGridList>("gridList1").Rows.Count));
         }
 
-        // C3 schedule and retention
+        // schedule and retention
 
         [Fact]
         public void LoadBackUpConfig_fills_the_schedule_and_retention_controls()
@@ -208,7 +208,7 @@ namespace TALLENEX.Tests
             Assert.Equal(8m, Ui(() => My<DSkinNumericUpDown>("r_day_hour").Value));
         }
 
-        // C4 start and stop
+        // start and stop
 
         [Fact]
         public void Start_with_the_cloud_refusing_says_not_registered_and_starts_nothing()
@@ -323,7 +323,7 @@ namespace TALLENEX.Tests
             Assert.Equal("未启动", Ui(() => My<DSkinLabel>("label_state_text").Text));
         }
 
-        // C5 backup list
+        // backup list
 
         [Fact]
         public void Backup_list_shows_the_text_for_each_state_refreshes_and_selects_all()
@@ -360,7 +360,7 @@ namespace TALLENEX.Tests
             }
         }
 
-        // C9 tray icon and C10 the signs the service sends
+        // tray icon and the signs the service sends
 
         [Fact]
         public void Tray_icon_shows_the_window_asks_before_exit_and_shows_balloon_tips()

@@ -13,7 +13,7 @@ using Xunit;
 namespace TALLENEX.Tests
 {
     /// <summary>
-    /// The backup list's cloud side (C5): download, delete, sync. The licence check in front of the
+    /// The backup list's cloud side: download, delete, sync. The licence check in front of the
     /// cloud stays: with the refusing cloud it stops every path, so the cloud work is reached behind it.
     /// </summary>
     [Collection("stand-ins")]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace TALLENEX.Tests
 {
-    /// <summary>The helper libraries (L1, L2) where the programs lean on them.</summary>
+    /// <summary>The helper libraries where the programs lean on them.</summary>
     [Collection("stand-ins")]
     public class LibraryTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace TALLENEX.Tests
 {
     /// <summary>
-    /// The registration form (C6) against the refusing cloud: it opens from the main window, the
+    /// The registration form against the refusing cloud: it opens from the main window, the
     /// device stays unregistered, and its own checks stop a submit before the cloud is asked.
     /// </summary>
     [Collection("stand-ins")]
