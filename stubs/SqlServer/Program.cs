@@ -1,6 +1,6 @@
 // Stand-in for Microsoft SQL Server, which cannot run here: a TDS listener on 127.0.0.1 that
 // System.Data.SqlClient talks to unchanged. It has no SQL engine: it recognises the statements
-// MSSQLHelper (003) and MSSQLHandler (001) send and answers them from a folder of databases,
+// MSSQLHelper (the service) and MSSQLHandler (BRIVEVEL.MSSQL.Library) send and answers them from a folder of databases,
 // one file <name>.mdf each (size = file length); <name>.offline marks a database offline.
 // Usage: mono SqlServer.exe --port 14330 --data ./sqldata --login sa:Passw0rd [--login user:pass ...]
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for System.Management (WMI), which Mono does not implement (every call throws).
-// Only the types and members that WinServiceApiHelper (002) calls. The instances are read from
+// Only the types and members that WinServiceApiHelper (BRIVEVEL.Utility.WinForm.Library) calls. The instances are read from
 // this machine by LocalMachine (network interfaces, /sys/block, /proc/mounts, DriveInfo, /proc/cpuinfo).
 using System;
 using System.Collections;
