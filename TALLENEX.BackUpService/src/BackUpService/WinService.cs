@@ -36,7 +36,7 @@ namespace TALLENEX.BackUpService
         /// <summary>
         /// 服务接收http对象
         /// </summary>
-        private HttpListener ServiceHttpRequest { get; set; }
+        private HttpListener ServiceHttpListener { get; set; }
         /// <summary>
         /// 客户端进程检测时间
         /// </summary>
@@ -66,7 +66,7 @@ namespace TALLENEX.BackUpService
         /// <summary>
         /// socket链接成功后是否发送过注册消息
         /// </summary>
-        private bool IsSendReginsterMessage { get; set; }
+        private bool IsSendRegisterMessage { get; set; }
         /// <summary>
         /// 是否发送过运行状态消息
         /// </summary>
@@ -230,61 +230,60 @@ namespace TALLENEX.BackUpService
             var sqlConnConfigs = LiteDbHelper.GetSqlConnConfigList(true);
             if (this.RegisterState == 1 && sqlConnConfigs.Count > 0)
             {
-                var bakcupconfig = LiteDbHelper.GetBackUpConfig();
+                var backupconfig = LiteDbHelper.GetBackUpConfig();
                 var runstate = LiteDbHelper.GetBackUpTaskRunState();
-                if (bakcupconfig.IsAutoRunBackUpTask || runstate.State ||fromcategory==2)
+                if (backupconfig.IsAutoRunBackUpTask || runstate.State ||fromcategory==2)
                 {
                    
-                        string log = "";
-                        log = "服务开机启动备份:";
-                        if (bakcupconfig.R_Day)
+                        string log = "服务开机启动备份:";
+                        if (backupconfig.R_Day)
                         {
-                            log += ",备份方式:1,时间:" + bakcupconfig.R_Day_Hour + "时" + bakcupconfig.R_Day_Minute + "分";
+                            log += ",备份方式:1,时间:" + backupconfig.R_Day_Hour + "时" + backupconfig.R_Day_Minute + "分";
                         }
-                        else if (bakcupconfig.R_Week)
+                        else if (backupconfig.R_Week)
                         {
                             log += ",备份方式:2,星期:";
-                            if (bakcupconfig.R_Week_Day1)
+                            if (backupconfig.R_Week_Day1)
                             {
                                 log += "周1,";
                             }
-                            if (bakcupconfig.R_Week_Day2)
+                            if (backupconfig.R_Week_Day2)
                             {
                                 log += "周2,";
                             }
-                            if (bakcupconfig.R_Week_Day3)
+                            if (backupconfig.R_Week_Day3)
                             {
                                 log += "周3,";
                             }
-                            if (bakcupconfig.R_Week_Day4)
+                            if (backupconfig.R_Week_Day4)
                             {
                                 log += "周4,";
                             }
-                            if (bakcupconfig.R_Week_Day5)
+                            if (backupconfig.R_Week_Day5)
                             {
                                 log += "周5,";
                             }
-                            if (bakcupconfig.R_Week_Day6)
+                            if (backupconfig.R_Week_Day6)
                             {
                                 log += "周6,";
                             }
-                            if (bakcupconfig.R_Week_Day7)
+                            if (backupconfig.R_Week_Day7)
                             {
                                 log += "周7,";
                             }
-                            log += ",备份方式:2,时间:" + bakcupconfig.R_Week_Hour + "时" + bakcupconfig.R_Week_Minute + "分";
+                            log += ",备份方式:2,时间:" + backupconfig.R_Week_Hour + "时" + backupconfig.R_Week_Minute + "分";
 
                         }
-                        else if (bakcupconfig.R_Month)
+                        else if (backupconfig.R_Month)
                         {
-                            log += ",备份方式:3,时间:" + bakcupconfig.R_Month_Day + "日" + bakcupconfig.R_Month_Hour + "时" + bakcupconfig.R_Month_Minute + "分";
+                            log += ",备份方式:3,时间:" + backupconfig.R_Month_Day + "日" + backupconfig.R_Month_Hour + "时" + backupconfig.R_Month_Minute + "分";
                         }
-                        else if (bakcupconfig.R_Interval)
+                        else if (backupconfig.R_Interval)
                         {
-                            log += ",备份方式:4,时间:" + bakcupconfig.R_Interval_Hour + "时" + bakcupconfig.R_Interval_Minute + "分";
+                            log += ",备份方式:4,时间:" + backupconfig.R_Interval_Hour + "时" + backupconfig.R_Interval_Minute + "分";
                         }
-                        log += ",清理方式:" + bakcupconfig.ClearCatetory + ",清理天数:" + bakcupconfig.ClearDay;
-                        log += ",微信提醒:" + bakcupconfig.WeChatRemind.ToString();
+                        log += ",清理方式:" + backupconfig.ClearCatetory + ",清理天数:" + backupconfig.ClearDay;
+                        log += ",微信提醒:" + backupconfig.WeChatRemind.ToString();
                     switch (fromcategory)
                     {
                         case 0: log += ",操作来源:开启启动";break;
@@ -689,14 +688,14 @@ namespace TALLENEX.BackUpService
                         );
                     }
                 }
-                this.ClientHideNoitfy();
+                this.ClientHideNotify();
                 this.SendRunStateToSocket(1);
             }
             catch (Exception ex)
             {
                 this.SendRunStateToSocket(1);
                 Log.WriteLog("备份任务执行异常:" + ex.Message);
-                this.ClientHideNoitfy();
+                this.ClientHideNotify();
                 return;
             }
             finally
@@ -714,24 +713,21 @@ namespace TALLENEX.BackUpService
         {
             try
             {
-                var flag = false;
                 //当任务状态为0 、3 的也算存在，包括备份中的任务
-                var unfishedBackUpInfolist1 = LiteDbHelper.GetBackUpInfoListByBackUpId(backupid, 0);
-                var unfishedBackUpInfoList2 = LiteDbHelper.GetBackUpInfoListByBackUpId(backupid, 3);
-                unfishedBackUpInfolist1.AddRange(unfishedBackUpInfoList2);
-                if (unfishedBackUpInfolist1.Count == 0)
+                var unfinishedBackUpInfoList = LiteDbHelper.GetBackUpInfoListByBackUpId(backupid, 0);
+                var zippedBackUpInfoList = LiteDbHelper.GetBackUpInfoListByBackUpId(backupid, 3);
+                unfinishedBackUpInfoList.AddRange(zippedBackUpInfoList);
+                if (unfinishedBackUpInfoList.Count == 0)
                 {
-                    flag = true;
-                    return flag;
+                    return true;
                 }
 
 
-                if (unfishedBackUpInfolist1.Sum(c => c.OSSFileLength) < (1024 * 2))
+                if (unfinishedBackUpInfoList.Sum(c => c.OSSFileLength) < (1024 * 2))
                 {
-                    flag = true;
-                    return flag;
+                    return true;
                 }
-                return flag;
+                return false;
             }
             catch (Exception)
             {
@@ -937,14 +933,13 @@ namespace TALLENEX.BackUpService
                     }
                     if (datetimeList.Count > 0)
                     {
-                        var mintime = datetimeList.OrderBy(c => c).FirstOrDefault();
-                        nextbacktime.BackUpTime = mintime;
+                        nextbacktime.BackUpTime = datetimeList.OrderBy(c => c).FirstOrDefault();
                     }
                 }
                 else if (backupconfig.R_Month)
                 {
-                    DateTime months = new DateTime(today.Year, today.Month, Math.Min(backupconfig.R_Month_Day, DateTime.DaysInMonth(today.Year, today.Month)));
-                    var newtime = months.AddHours(backupconfig.R_Month_Hour).AddMinutes(backupconfig.R_Month_Minute).AddSeconds(now.Second);
+                    DateTime monthday = new DateTime(today.Year, today.Month, Math.Min(backupconfig.R_Month_Day, DateTime.DaysInMonth(today.Year, today.Month)));
+                    var newtime = monthday.AddHours(backupconfig.R_Month_Hour).AddMinutes(backupconfig.R_Month_Minute).AddSeconds(now.Second);
                     if (newtime > now)
                     {
                         nextbacktime.BackUpTime = newtime;
@@ -1057,8 +1052,8 @@ namespace TALLENEX.BackUpService
                                }
                                nvc.Add("ClientBackUpTime", nextbacktime.BackUpTime.ToString("yyyy-MM-dd HH:mm:ss"));
                                nvc.Add("TimeSpan", (nextbacktime.BackUpTime - DateTime.Now).TotalSeconds.ToString());
-                               var SqlVsersion = MSSQLHelper.GetSqlServerVersion("");
-                               nvc.Add("SqlVersion", SqlVsersion);
+                               var sqlversion = MSSQLHelper.GetSqlServerVersion("");
+                               nvc.Add("SqlVersion", sqlversion);
                                nvc.Add("TALLENEXVersion", TALLENEX.Logic.CommonInfo.VersionTitle);
                                var dbinfos = LiteDbHelper.GetDbInfoList();
                                nvc.Add("db_list", string.Join("#!", dbinfos.Select(c => (c.ExampleName + "$@" + c.DbName))));
@@ -1168,7 +1163,7 @@ namespace TALLENEX.BackUpService
         /// <param name="backupid"></param>
         /// <param name="dbname"></param>
         /// <param name="category"></param>
-        private void SendDbBackUpResultToServer(Guid backupid,string examplename,string dbname, int category, string d, string oss_objname = "")
+        private void SendDbBackUpResultToServer(Guid backupid,string examplename,string dbname, int category, string detail, string oss_objname = "")
         {
             ThreadPool.QueueUserWorkItem((object a) =>
             {
@@ -1180,7 +1175,7 @@ namespace TALLENEX.BackUpService
                     nvc.Add("ExampleName", examplename);
                     nvc.Add("DbName", dbname);
                     nvc.Add("category", category.ToString());
-                    nvc.Add("d", d);
+                    nvc.Add("d", detail);
                     if (!string.IsNullOrEmpty(oss_objname))
                     {
                         nvc.Add("ossname", oss_objname);
@@ -1354,12 +1349,12 @@ namespace TALLENEX.BackUpService
                     this.PutFileToOSS();
                 }
                 Log.WriteLog("压缩完成", true);
-                this.ClientHideNoitfy();
+                this.ClientHideNotify();
             }
             catch (Exception ex)
             {
                 Log.WriteLog("压缩备份文件异常:" + ex.Message);
-                this.ClientHideNoitfy();
+                this.ClientHideNotify();
             }
             finally
             {
@@ -1406,15 +1401,15 @@ namespace TALLENEX.BackUpService
                             FileInfo finalfi = new FileInfo(finalputfilepath);
 
 
-                            long finalfilelenght = finalfi.Length / 1024 / 1024 + 1;
+                            long finalfilelength = finalfi.Length / 1024 / 1024 + 1;
 
-                            var notputbackupinfolist = LiteDbHelper.GetBackUpInfoListByState(10);
-                            //未使用的
-                            long unusedspace = allsize - cusinfo.LastSize;
+                            var uploadedbackupinfolist = LiteDbHelper.GetBackUpInfoListByState(10);
+                            //已使用的
+                            long usedspace = allsize - cusinfo.LastSize;
                             //剩余的
                             long remainingspace = cusinfo.LastSize;
                             //关键是要保证剩余 >新增文件
-                            if (finalfilelenght >= remainingspace)
+                            if (finalfilelength >= remainingspace)
                             {
 
 
@@ -1423,17 +1418,17 @@ namespace TALLENEX.BackUpService
                                 if (backupconfig.ClearCatetory == 1)
                                 {
                                     bool shouldback = true;
-                                    List<BackUpInfo> ToBeCleared = new List<BackUpInfo>();
-                                    if (finalfilelenght >= unusedspace) { shouldback = false; }
+                                    List<BackUpInfo> tobecleared = new List<BackUpInfo>();
+                                    if (finalfilelength >= usedspace) { shouldback = false; }
                                     else
                                     {
                                         shouldback = false;
                                         long deletespace = 0;
-                                        foreach (var info in notputbackupinfolist.OrderBy(c => c.BackUpTime))
+                                        foreach (var info in uploadedbackupinfolist.OrderBy(c => c.BackUpTime))
                                         {
-                                            ToBeCleared.Add(info);
+                                            tobecleared.Add(info);
                                             deletespace += info.OSSFileLength;
-                                            if (remainingspace + deletespace > finalfilelenght)
+                                            if (remainingspace + deletespace > finalfilelength)
                                             {
                                                 shouldback = true;
                                                 break;
@@ -1458,37 +1453,37 @@ namespace TALLENEX.BackUpService
                                     }
                                     else
                                     {
-                                        if (ToBeCleared.Count > 0)
+                                        if (tobecleared.Count > 0)
                                         {
                                             Log.WriteLog("上传前顺序清理文件,顺序清理",true);
 
                                             //删除数据库
-                                            ToBeCleared.ForEach(c =>
+                                            tobecleared.ForEach(c =>
                                             {
                                                 c.State = 20;//20已顺序清理
                                                 c.UpdateTime = DateTime.Now;
                                             }
                                             );
-                                            var flag = LiteDbHelper.SaveBackUpInfo(ToBeCleared);
+                                            var flag = LiteDbHelper.SaveBackUpInfo(tobecleared);
                                             //删除阿里云文件
                                             if (flag)
                                             {
-                                                foreach (var returnlist in ToBeCleared.GroupBy(c => c.EndPointHost))
+                                                foreach (var endpointgroup in tobecleared.GroupBy(c => c.EndPointHost))
                                                 {
-                                                    var frist = returnlist.First();
-                                                    int executetime = 1;
-                                                    int count = returnlist.Count();
+                                                    var first = endpointgroup.First();
+                                                    int batchcount = 1;
+                                                    int count = endpointgroup.Count();
                                                     if (count > 1000)
                                                     {
-                                                        executetime = count % 1000 == 0 ? count / 1000 : count / 1000 + 1;
+                                                        batchcount = count % 1000 == 0 ? count / 1000 : count / 1000 + 1;
                                                     }
-                                                    for (int i = 1; i <= executetime; i++)
+                                                    for (int i = 1; i <= batchcount; i++)
                                                     {
-                                                        var ossnamelist = returnlist
+                                                        var ossnamelist = endpointgroup
                                                          .OrderBy(c => c.BackUpTime).Skip((i - 1) * 1000)
                                                          .Take(1000)
                                                          .Select(c => c.OSSName).ToList();
-                                                        OSSHelper.DeleteListObject(frist.EndPointHost, frist.BucketName, CommonHelper.OKey, CommonHelper.OSecret, ossnamelist);
+                                                        OSSHelper.DeleteListObject(first.EndPointHost, first.BucketName, CommonHelper.OKey, CommonHelper.OSecret, ossnamelist);
                                                     }
 
                                                 }
@@ -1501,8 +1496,8 @@ namespace TALLENEX.BackUpService
                                 {
                                     Log.WriteLog("上传前顺序清理文件,按天清理", true);
                                     var diffDay = DateTime.Now.AddDays(-1 * backupconfig.ClearDay);
-                                    var waitputby = notputbackupinfolist.Where(c => c.BackUpTime <= diffDay).ToList();
-                                    if (finalfilelenght >= waitputby.Sum(c => c.OSSFileLength))
+                                    var outdatedbackupinfolist = uploadedbackupinfolist.Where(c => c.BackUpTime <= diffDay).ToList();
+                                    if (finalfilelength >= outdatedbackupinfolist.Sum(c => c.OSSFileLength))
                                     {
                                         //等于证明删不了 不够存
                                         //空间不足无法执行备份
@@ -1518,7 +1513,7 @@ namespace TALLENEX.BackUpService
                                     }
                                     else
                                     {
-                                        this.DeleteCloudFileBeforeDate(waitputby);
+                                        this.DeleteCloudFileBeforeDate(outdatedbackupinfolist);
                                     }
 
                                 }
@@ -1537,7 +1532,7 @@ namespace TALLENEX.BackUpService
                                 //成功减少云盘剩余量
 
                                 var cusinfo2 = LiteDbHelper.GetCusInfo();
-                                cusinfo2.LastSize = cusinfo2.LastSize - finalfilelenght;
+                                cusinfo2.LastSize = cusinfo2.LastSize - finalfilelength;
                                 LiteDbHelper.SaveCusInfo(cusinfo2);
 
                                 this.SendDbBackUpResultToServer(backupinfo.BackUpId, backupinfo.ExampleName, backupinfo.DbName, 5, "上传成功", backupinfo.OSSName);
@@ -1602,12 +1597,12 @@ namespace TALLENEX.BackUpService
                 }
                 while (waitputfile.Count > 0);
                 Log.WriteLog("上传完成", true);
-                this.ClientHideNoitfy();
+                this.ClientHideNotify();
             }
             catch (Exception ex)
             {
                 Log.WriteLog("上传文件异常:" + ex.Message);
-                this.ClientHideNoitfy();
+                this.ClientHideNotify();
             }
             finally
             {
@@ -1668,18 +1663,18 @@ namespace TALLENEX.BackUpService
         {
             try
             {
-                foreach (var returnlist in sourcedata.GroupBy(c => c.EndPointHost))
+                foreach (var endpointgroup in sourcedata.GroupBy(c => c.EndPointHost))
                 {
-                    var frist = returnlist.First();
-                    int executetime = 1;
-                    int count = returnlist.Count();
+                    var first = endpointgroup.First();
+                    int batchcount = 1;
+                    int count = endpointgroup.Count();
                     if (count > 1000)
                     {
-                        executetime = count % 1000 == 0 ? count / 1000 : count / 1000 + 1;
+                        batchcount = count % 1000 == 0 ? count / 1000 : count / 1000 + 1;
                     }
-                    for (int i = 1; i <= executetime; i++)
+                    for (int i = 1; i <= batchcount; i++)
                     {
-                        var todelete = returnlist
+                        var todelete = endpointgroup
                          .OrderBy(c => c.BackUpTime).Skip((i - 1) * 1000)
                          .Take(1000)
                          .ToList();
@@ -1694,7 +1689,7 @@ namespace TALLENEX.BackUpService
                         {
                             //只删除数据库有数据的
                             var ossnamelist = todelete.Select(c => c.OSSName).ToList();
-                            OSSHelper.DeleteListObject(frist.EndPointHost, frist.BucketName, CommonHelper.OKey, CommonHelper.OSecret, ossnamelist);
+                            OSSHelper.DeleteListObject(first.EndPointHost, first.BucketName, CommonHelper.OKey, CommonHelper.OSecret, ossnamelist);
                         }
 
                     }
@@ -1736,7 +1731,7 @@ namespace TALLENEX.BackUpService
         /// <summary>
         /// 通知前台关闭气泡
         /// </summary>
-        public void ClientHideNoitfy()
+        public void ClientHideNotify()
         {
             ThreadPool.QueueUserWorkItem((object a) =>
             {
@@ -1765,7 +1760,7 @@ namespace TALLENEX.BackUpService
                 try
                 {
 
-                    var result = HttpHelper.HttpGet(CommonHelper.ClientHost + "sign=ShowMessage&msg&msg=" + CommonHelper.DesEncrypt(msg));
+                    HttpHelper.HttpGet(CommonHelper.ClientHost + "sign=ShowMessage&msg&msg=" + CommonHelper.DesEncrypt(msg));
                 }
                 catch (Exception)
                 {
@@ -1932,13 +1927,13 @@ namespace TALLENEX.BackUpService
         /// <summary>
         /// 创建StocktReceive任务
         /// </summary>
-        /// <param name="ts"></param>
-        public void CreateSocketReceiveTask(Socket ts)//初始化接受任务
+        /// <param name="socket"></param>
+        public void CreateSocketReceiveTask(Socket socket)//初始化接受任务
         {
-            byte[] _bytes = new byte[1024 * 100];
-            ClientSocket.BeginReceive(_bytes, 0, _bytes.Length, SocketFlags.None, new System.AsyncCallback((IAsyncResult a) =>
+            byte[] buffer = new byte[1024 * 100];
+            ClientSocket.BeginReceive(buffer, 0, buffer.Length, SocketFlags.None, new System.AsyncCallback((IAsyncResult a) =>
             {
-                Socket so = (Socket)ClientSocket;
+                Socket so = ClientSocket;
                 if (!so.Connected)
                 {
                     //断开链接时 尝试重新链接
@@ -1958,9 +1953,9 @@ namespace TALLENEX.BackUpService
                 }
                 try
                 {
-                    int lenght = so.EndReceive(a);
+                    int length = so.EndReceive(a);
                     a.AsyncWaitHandle.Close();
-                    if (lenght == 0)
+                    if (length == 0)
                     {
                         //服务端关闭链接时 重新链接
                         so.Close();
@@ -1968,9 +1963,9 @@ namespace TALLENEX.BackUpService
                         return;
                     }
                     this.CreateSocketReceiveTask(so);//创建下一个监听
-                    if (lenght > 0)
+                    if (length > 0)
                     {
-                        SocketMessage message = Library.JsonHelper.JsonToObject<SocketMessage>(System.Text.Encoding.UTF8.GetString(_bytes, 0, lenght));
+                        SocketMessage message = Library.JsonHelper.JsonToObject<SocketMessage>(System.Text.Encoding.UTF8.GetString(buffer, 0, length));
                         if (message != null)
                         {
 
@@ -2023,31 +2018,31 @@ namespace TALLENEX.BackUpService
                                 try
                                 {
                                     Dictionary<string, string> dic = Library.JsonHelper.JsonToObject<Dictionary<string, string>>(message.Data1);
-                                    var bakcupconfig = LiteDbHelper.GetBackUpConfig();
-                                    bakcupconfig.R_Day = dic["p1"] == "1";
-                                    bakcupconfig.R_Day_Hour = Convert.ToInt32(dic["p1_h"]);
-                                    bakcupconfig.R_Day_Minute = Convert.ToInt32(dic["p1_m"]);
-                                    bakcupconfig.R_Week = dic["p2"] == "1";
-                                    bakcupconfig.R_Week_Day1 = Convert.ToBoolean(dic["p2_w1"]);
-                                    bakcupconfig.R_Week_Day2 = Convert.ToBoolean(dic["p2_w2"]);
-                                    bakcupconfig.R_Week_Day3 = Convert.ToBoolean(dic["p2_w3"]);
-                                    bakcupconfig.R_Week_Day4 = Convert.ToBoolean(dic["p2_w4"]);
-                                    bakcupconfig.R_Week_Day5 = Convert.ToBoolean(dic["p2_w5"]);
-                                    bakcupconfig.R_Week_Day6 = Convert.ToBoolean(dic["p2_w6"]);
-                                    bakcupconfig.R_Week_Day7 = Convert.ToBoolean(dic["p2_w7"]);
-                                    bakcupconfig.R_Week_Hour = Convert.ToInt32(dic["p2_h"]);
-                                    bakcupconfig.R_Week_Minute = Convert.ToInt32(dic["p2_m"]);
-                                    bakcupconfig.R_Month = dic["p3"] == "1";
-                                    bakcupconfig.R_Month_Day = Convert.ToInt32(dic["p3_d"]);
-                                    bakcupconfig.R_Month_Hour = Convert.ToInt32(dic["p3_h"]);
-                                    bakcupconfig.R_Month_Minute = Convert.ToInt32(dic["p3_m"]);
-                                    bakcupconfig.R_Interval = dic["p4"] == "1";
-                                    bakcupconfig.R_Interval_Hour = Convert.ToInt32(dic["p4_h"]);
-                                    bakcupconfig.R_Interval_Minute = Convert.ToInt32(dic["p4_m"]);
-                                    bakcupconfig.ClearCatetory = Convert.ToInt32(dic["p20"]);
-                                    bakcupconfig.ClearDay = Convert.ToInt32(dic["p20_d"]);
-                                    bakcupconfig.WeChatRemind = dic["wx_state"] == "1";
-                                    LiteDbHelper.SaveBackUpConfig(bakcupconfig);
+                                    var backupconfig = LiteDbHelper.GetBackUpConfig();
+                                    backupconfig.R_Day = dic["p1"] == "1";
+                                    backupconfig.R_Day_Hour = Convert.ToInt32(dic["p1_h"]);
+                                    backupconfig.R_Day_Minute = Convert.ToInt32(dic["p1_m"]);
+                                    backupconfig.R_Week = dic["p2"] == "1";
+                                    backupconfig.R_Week_Day1 = Convert.ToBoolean(dic["p2_w1"]);
+                                    backupconfig.R_Week_Day2 = Convert.ToBoolean(dic["p2_w2"]);
+                                    backupconfig.R_Week_Day3 = Convert.ToBoolean(dic["p2_w3"]);
+                                    backupconfig.R_Week_Day4 = Convert.ToBoolean(dic["p2_w4"]);
+                                    backupconfig.R_Week_Day5 = Convert.ToBoolean(dic["p2_w5"]);
+                                    backupconfig.R_Week_Day6 = Convert.ToBoolean(dic["p2_w6"]);
+                                    backupconfig.R_Week_Day7 = Convert.ToBoolean(dic["p2_w7"]);
+                                    backupconfig.R_Week_Hour = Convert.ToInt32(dic["p2_h"]);
+                                    backupconfig.R_Week_Minute = Convert.ToInt32(dic["p2_m"]);
+                                    backupconfig.R_Month = dic["p3"] == "1";
+                                    backupconfig.R_Month_Day = Convert.ToInt32(dic["p3_d"]);
+                                    backupconfig.R_Month_Hour = Convert.ToInt32(dic["p3_h"]);
+                                    backupconfig.R_Month_Minute = Convert.ToInt32(dic["p3_m"]);
+                                    backupconfig.R_Interval = dic["p4"] == "1";
+                                    backupconfig.R_Interval_Hour = Convert.ToInt32(dic["p4_h"]);
+                                    backupconfig.R_Interval_Minute = Convert.ToInt32(dic["p4_m"]);
+                                    backupconfig.ClearCatetory = Convert.ToInt32(dic["p20"]);
+                                    backupconfig.ClearDay = Convert.ToInt32(dic["p20_d"]);
+                                    backupconfig.WeChatRemind = dic["wx_state"] == "1";
+                                    LiteDbHelper.SaveBackUpConfig(backupconfig);
                                     //通知前台加载新的自动备份时间
                                     HttpHelper.HttpGet(CommonHelper.ClientHost + "sign=LoadBackUpConfig");
                                     var dbconfigList = LiteDbHelper.GetSqlConnConfigList(true);
@@ -2169,16 +2164,15 @@ namespace TALLENEX.BackUpService
         {
             try
             {
-                string serverhost = "";
-                serverhost = CommonHelper.ServiceHost.Replace("?", "");
-                if (ServiceHttpRequest != null && ServiceHttpRequest.IsListening)
+                string serverhost = CommonHelper.ServiceHost.Replace("?", "");
+                if (ServiceHttpListener != null && ServiceHttpListener.IsListening)
                 {
-                    ServiceHttpRequest.Close();
+                    ServiceHttpListener.Close();
                 }
-                ServiceHttpRequest = new HttpListener();
-                this.ServiceHttpRequest.Prefixes.Add(serverhost);
-                ServiceHttpRequest.Start();
-                ServiceHttpRequest.BeginGetContext(new AsyncCallback(this.GetServerContextCallBack), null);
+                ServiceHttpListener = new HttpListener();
+                this.ServiceHttpListener.Prefixes.Add(serverhost);
+                ServiceHttpListener.Start();
+                ServiceHttpListener.BeginGetContext(new AsyncCallback(this.GetServerContextCallBack), null);
                 return "ok";
             }
             catch (System.Exception ex)
@@ -2189,13 +2183,13 @@ namespace TALLENEX.BackUpService
         /// <summary>
         /// 服务http回调
         /// </summary>
-        /// <param name="AsyncResult"></param>
-        private void GetServerContextCallBack(IAsyncResult AsyncResult)
+        /// <param name="asyncResult"></param>
+        private void GetServerContextCallBack(IAsyncResult asyncResult)
         {
             try
             {
-                HttpListenerContext http = ServiceHttpRequest.EndGetContext(AsyncResult);
-                ServiceHttpRequest.BeginGetContext(new AsyncCallback(GetServerContextCallBack), null);
+                HttpListenerContext http = ServiceHttpListener.EndGetContext(asyncResult);
+                ServiceHttpListener.BeginGetContext(new AsyncCallback(GetServerContextCallBack), null);
                 try
                 {
                     string sign = http.Request.QueryString["sign"];
@@ -2222,10 +2216,10 @@ namespace TALLENEX.BackUpService
                     http.Response.ContentEncoding = System.Text.Encoding.UTF8;
                     if (ctype == "application/text")
                     {
-                        byte[] bytess = System.Text.Encoding.UTF8.GetBytes(resultStr);
-                        http.Response.ContentLength64 = bytess.Length;
+                        byte[] resultbytes = System.Text.Encoding.UTF8.GetBytes(resultStr);
+                        http.Response.ContentLength64 = resultbytes.Length;
                         System.IO.Stream output = http.Response.OutputStream;
-                        output.Write(bytess, 0, bytess.Length);
+                        output.Write(resultbytes, 0, resultbytes.Length);
                         output.Close();
                     }
                     else if (ctype == "application/octet-stream")
@@ -2245,10 +2239,10 @@ namespace TALLENEX.BackUpService
                         http.Response.StatusCode = 500;
                         http.Response.ContentType = "application/text";
                         http.Response.ContentEncoding = System.Text.Encoding.UTF8;
-                        byte[] bytess = System.Text.Encoding.UTF8.GetBytes("System Error:" + ex.Message);
-                        http.Response.ContentLength64 = bytess.Length;
+                        byte[] errorbytes = System.Text.Encoding.UTF8.GetBytes("System Error:" + ex.Message);
+                        http.Response.ContentLength64 = errorbytes.Length;
                         System.IO.Stream output = http.Response.OutputStream;
-                        output.Write(bytess, 0, bytess.Length);
+                        output.Write(errorbytes, 0, errorbytes.Length);
                         output.Close();
                     }
                     catch (Exception ex2)

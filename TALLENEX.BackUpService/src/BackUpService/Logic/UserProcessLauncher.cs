@@ -49,7 +49,7 @@ namespace TALLENEX.BackUpService.Logic
             ref SECURITY_ATTRIBUTES lpThreadAttributes,
             bool bInheritHandle,
             uint dwCreationFlags,
-            IntPtr lpEnvrionment,
+            IntPtr lpEnvironment,
             string lpCurrentDirectory,
             ref STARTUPINFO lpStartupInfo,
             out PROCESS_INFORMATION lpProcessInformation);
@@ -142,11 +142,11 @@ namespace TALLENEX.BackUpService.Logic
             // 不显示窗口
             if (!showWindow) {
                 // STARTF_USESHOWWINDOW (1) makes wShowWindow count; 0 is SW_HIDE.
-                startupInfo.dwFlags = (uint)1;
-                startupInfo.wShowWindow = (short)0;
+                startupInfo.dwFlags = 1;
+                startupInfo.wShowWindow = 0;
             }
 
-            IntPtr enviroment;
+            IntPtr environment;
 
             // Session of the user logged on at the physical console, not of remote sessions.
             IntPtr session = WTSGetActiveConsoleSessionId();
@@ -163,7 +163,7 @@ namespace TALLENEX.BackUpService.Logic
 
             // The environment block is Unicode, which is why the creation flags below include
             // CREATE_UNICODE_ENVIRONMENT.
-            if (!CreateEnvironmentBlock(out enviroment, duplicateTokenHandle, 0))
+            if (!CreateEnvironmentBlock(out environment, duplicateTokenHandle, 0))
             {
                 int lastError = Marshal.GetLastWin32Error();
                 CloseHandle(tokenHandle);
@@ -184,13 +184,13 @@ namespace TALLENEX.BackUpService.Logic
                 ref securityAttributes,
                 true,
                 1072,
-                enviroment,
+                environment,
                 null,
                 ref startupInfo,
                 out processInformation))
             {
                 int lastError = Marshal.GetLastWin32Error();
-                DestroyEnvironmentBlock(enviroment);
+                DestroyEnvironmentBlock(environment);
                 CloseHandle(tokenHandle);
                 CloseHandle(duplicateTokenHandle);
                 throw new System.ComponentModel.Win32Exception(lastError);
@@ -200,9 +200,9 @@ namespace TALLENEX.BackUpService.Logic
             CloseHandle(processInformation.hThread);
             // The block was allocated by CreateEnvironmentBlock and is freed only after the
             // process has been created from it.
-            if (enviroment != new IntPtr(0))
+            if (environment != IntPtr.Zero)
             {
-                DestroyEnvironmentBlock(enviroment);
+                DestroyEnvironmentBlock(environment);
             }
             CloseHandle(tokenHandle);
             CloseHandle(duplicateTokenHandle);
