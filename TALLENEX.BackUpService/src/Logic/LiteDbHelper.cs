@@ -37,17 +37,17 @@ namespace TALLENEX.Logic
         /// <summary>
         /// 获取配置
         /// </summary>
-        /// <param name="examole_name">链接字符串名称</param>
+        /// <param name="example_name">链接字符串名称</param>
         /// <returns></returns>
-        public static SqlConnConfig GetSqlConnConfig(string examole_name = "")
+        public static SqlConnConfig GetSqlConnConfig(string example_name = "")
         {
             using var liteDb = GetDb();
             try
             {
-                var sql = liteDb.GetCollection<SqlConnConfig>();
+                var db = liteDb.GetCollection<SqlConnConfig>();
                 // LiteDB stores an empty name as null, so "" finds the connection saved without one
-                string name = examole_name == "" ? null : examole_name;
-                return sql.FindOne(c => c.ExampleName == name);
+                string name = example_name == "" ? null : example_name;
+                return db.FindOne(c => c.ExampleName == name);
             }
             catch (Exception ex)
             {
@@ -64,14 +64,14 @@ namespace TALLENEX.Logic
             using var liteDb = GetDb();
             try
             {
-                var sql = liteDb.GetCollection<SqlConnConfig>();
+                var db = liteDb.GetCollection<SqlConnConfig>();
                 if (state != null)
                 {
-                    return sql.Find(c => c.State == state).ToList();
+                    return db.Find(c => c.State == state).ToList();
                 }
                 else
                 {
-                    return sql.FindAll().ToList();
+                    return db.FindAll().ToList();
                 }
             }
             catch (Exception)
@@ -89,18 +89,18 @@ namespace TALLENEX.Logic
             using var liteDb = GetDb();
             try
             {
-                var sql = liteDb.GetCollection<SqlConnConfig>();
+                var db = liteDb.GetCollection<SqlConnConfig>();
                 // Insert happens only when the collection is empty, and it assigns a new id.
                 // Otherwise the record is updated by its document id, or inserted when no record
                 // has it (a new connection saved beside the listed instances).
-                if (sql.Count() == 0)
+                if (db.Count() == 0)
                 {
                     config.id = Guid.NewGuid();
-                    sql.Insert(config);
+                    db.Insert(config);
                 }
                 else
                 {
-                    sql.Upsert(config);
+                    db.Upsert(config);
                 }
                 return true;
             }
@@ -109,23 +109,23 @@ namespace TALLENEX.Logic
                 throw ex;
             }
         }
-        public static bool SaveSqlConnConfig(List<SqlConnConfig> config)
+        public static bool SaveSqlConnConfig(List<SqlConnConfig> configs)
         {
             using var liteDb = GetDb();
             try
             {
-                var sql = liteDb.GetCollection<SqlConnConfig>();
+                var db = liteDb.GetCollection<SqlConnConfig>();
                 // A record is inserted only when no stored record has the same ExampleName.
                 // Otherwise the update branch is taken.
-                foreach (var item in config)
+                foreach (var item in configs)
                 {
-                    if (sql.Count(c => c.ExampleName == item.ExampleName) == 0)
+                    if (db.Count(c => c.ExampleName == item.ExampleName) == 0)
                     {
-                        sql.Insert(item);
+                        db.Insert(item);
                     }
                     else
                     {
-                        sql.Update(config);
+                        db.Update(configs);
                     }
                 }
                 return true;
@@ -138,16 +138,16 @@ namespace TALLENEX.Logic
         /// <summary>
         /// 删除指定连接
         /// </summary>
-        /// <param name="id"></param>
+        /// <param name="ids"></param>
         /// <returns></returns>
-        public static bool DeleteSqlConnConfig(List<Guid> id)
+        public static bool DeleteSqlConnConfig(List<Guid> ids)
         {
             using var liteDb = GetDb();
             try
             {
-                var sql = liteDb.GetCollection<SqlConnConfig>();
+                var db = liteDb.GetCollection<SqlConnConfig>();
                 // Every record whose id is in the list is removed. An empty list removes nothing.
-                sql.DeleteMany(c => id.Contains(c.id));
+                db.DeleteMany(c => ids.Contains(c.id));
                 return true;
             }
             catch (Exception)
@@ -237,15 +237,15 @@ namespace TALLENEX.Logic
         /// <returns></returns>
         public static string CreateBackUpPath()
         {
-            var ySymbolList = WinServiceApiHelper.GetMoveDiskList();
+            var removabledrives = WinServiceApiHelper.GetMoveDiskList();
             var drives = System.IO.DriveInfo.GetDrives().Where(c => c.DriveType == System.IO.DriveType.Fixed);
             long maxFreeSpace = 0;
-            string pan = "";
+            string drive = "";
             foreach (var item in drives)
             {
                 // DriveInfo.Name has the form "C:\\", so the removable-drive list must use the
                 // same form for a drive to be excluded.
-                if (!ySymbolList.Contains(item.Name))
+                if (!removabledrives.Contains(item.Name))
                 {
                     try
                     {
@@ -257,21 +257,21 @@ namespace TALLENEX.Logic
                         if (space > maxFreeSpace)
                         {
                             maxFreeSpace = space;
-                            pan = item.Name;
+                            drive = item.Name;
                         }
                     }
                     catch
                     { }
                 }
             }
-            // If no fixed drive qualifies, pan stays empty. The folder then resolves relative to
+            // If no fixed drive qualifies, drive stays empty. The folder then resolves relative to
             // the current directory, as "TALLENEXBackUp\\". Example: C:\ with 20 GB free and D:\
             // with 150 GB free gives "D:\\TALLENEXBackUp\\".
-            if (!Directory.Exists(pan + "TALLENEXBackUp\\"))
+            if (!Directory.Exists(drive + "TALLENEXBackUp\\"))
             {
-                Directory.CreateDirectory(pan + "TALLENEXBackUp\\");
+                Directory.CreateDirectory(drive + "TALLENEXBackUp\\");
             }
-            return pan + "TALLENEXBackUp\\";
+            return drive + "TALLENEXBackUp\\";
         }
         #endregion
         #region DbInfo 数据库
@@ -374,7 +374,7 @@ namespace TALLENEX.Logic
                 return false;
             }
         }
-        public static bool DeleteDbInfo(List<string> exampleName)
+        public static bool DeleteDbInfo(List<string> exampleNames)
         {
             using var liteDb = GetDb();
             try
@@ -382,7 +382,7 @@ namespace TALLENEX.Logic
                 var db = liteDb.GetCollection<DbInfo>();
                 // Every record whose ExampleName is in the list is removed, across all of its
                 // databases.
-                db.DeleteMany(c => exampleName.Contains(c.ExampleName));
+                db.DeleteMany(c => exampleNames.Contains(c.ExampleName));
                 return true;
             }
             catch (Exception)
@@ -543,7 +543,7 @@ namespace TALLENEX.Logic
                 return false;
             }
         }
-        public static bool DeleteOutDbInfo(Guid Id)
+        public static bool DeleteOutDbInfo(Guid id)
         {
             using var liteDb = GetDb();
 
@@ -551,7 +551,7 @@ namespace TALLENEX.Logic
             {
                 var db = liteDb.GetCollection<DbInfo>("OutDbInfo");
                 // This delete matches the document id directly, not a field query.
-                db.Delete(Id);
+                db.Delete(id);
                 return true;
             }
             catch (Exception)
@@ -646,7 +646,7 @@ namespace TALLENEX.Logic
             }
         }
 
-        public static List<BackUpInfo> GetBackUpInfoById(List<Guid> id)
+        public static List<BackUpInfo> GetBackUpInfoById(List<Guid> ids)
         {
             using var liteDb = GetDb();
             try
@@ -654,7 +654,7 @@ namespace TALLENEX.Logic
                 var db = liteDb.GetCollection<BackUpInfo>();
                 // Every record whose id is in the list is returned. An empty list returns an empty
                 // result.
-                return db.Find(c => id.Contains(c.id), 0, int.MaxValue).ToList();
+                return db.Find(c => ids.Contains(c.id), 0, int.MaxValue).ToList();
             }
             catch (Exception)
             {
@@ -673,9 +673,7 @@ namespace TALLENEX.Logic
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
-                // The cast to object forces a plain reference null check, so no == operator
-                // defined on Query is involved.
-                if ((object)query == null)
+                if (query == null)
                 {
                     return db.FindAll().OrderByDescending(c => c.CreateTime).ToList();
                 }
@@ -855,15 +853,15 @@ namespace TALLENEX.Logic
         /// <summary>
         /// 删除
         /// </summary>
-        /// <param name="id"></param>
+        /// <param name="ids"></param>
         /// <returns></returns>
-        public static bool DeleteBackUpInfo(List<Guid> id)
+        public static bool DeleteBackUpInfo(List<Guid> ids)
         {
             using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
-                db.DeleteMany(c => id.Contains(c.id));
+                db.DeleteMany(c => ids.Contains(c.id));
                 return true;
             }
             catch (Exception)
@@ -874,17 +872,17 @@ namespace TALLENEX.Logic
         /// <summary>
         /// 删除创建时间晚于指定时间的备份
         /// </summary>
-        /// <param name="CreateTime"></param>
+        /// <param name="createtime"></param>
         /// <returns></returns>
-        public static bool DeleteBackUpInfo(DateTime CreateTime)
+        public static bool DeleteBackUpInfo(DateTime createtime)
         {
             using var liteDb = GetDb();
             try
             {
                 var db = liteDb.GetCollection<BackUpInfo>();
-                // The comparison is strict: records created exactly at CreateTime are kept, and
+                // The comparison is strict: records created exactly at createtime are kept, and
                 // only later ones are removed.
-                db.DeleteMany(c => c.CreateTime > CreateTime);
+                db.DeleteMany(c => c.CreateTime > createtime);
                 return true;
             }
             catch (Exception)
@@ -1082,13 +1080,13 @@ namespace TALLENEX.Logic
             }
         }
 
-        public static CloudServerEndPoint GetEndPoint(string BucketName, string EndPointHost)
+        public static CloudServerEndPoint GetEndPoint(string bucketname, string endpointhost)
         {
             try
             {
                 using var liteDb = GetDb();
                 var db = liteDb.GetCollection<CloudServerEndPoint>();
-                return db.FindOne(c => c.BucketName == BucketName && c.EndPointHost == EndPointHost);
+                return db.FindOne(c => c.BucketName == bucketname && c.EndPointHost == endpointhost);
             }
             catch
             {
@@ -1113,96 +1111,96 @@ namespace TALLENEX.Logic
                 // inserted, and later calls insert nothing.
                 if (db.Count(c => c.EndPointName == "阿里华东1") == 0)
                 {
-                    var data = new CloudServerEndPoint();
-                    data.BucketName = "zybback";
-                    data.EndPointHost = "oss-cn-hangzhou-internal.aliyuncs.com";
-                    data.EndPointName = "阿里华东1";
-                    data.Id = Guid.NewGuid();
-                    list.Add(data);
+                    var endpoint = new CloudServerEndPoint();
+                    endpoint.BucketName = "zybback";
+                    endpoint.EndPointHost = "oss-cn-hangzhou-internal.aliyuncs.com";
+                    endpoint.EndPointName = "阿里华东1";
+                    endpoint.Id = Guid.NewGuid();
+                    list.Add(endpoint);
                 }
                 if (db.Count(c => c.EndPointName == "阿里华东2") == 0)
                 {
-                    var data2 = new CloudServerEndPoint();
-                    data2.BucketName = "zybbackhd2";
-                    data2.EndPointHost = "oss-cn-shanghai-internal.aliyuncs.com";
-                    data2.EndPointName = "阿里华东2";
-                    data2.Id = Guid.NewGuid();
-                    list.Add(data2);
+                    var endpoint = new CloudServerEndPoint();
+                    endpoint.BucketName = "zybbackhd2";
+                    endpoint.EndPointHost = "oss-cn-shanghai-internal.aliyuncs.com";
+                    endpoint.EndPointName = "阿里华东2";
+                    endpoint.Id = Guid.NewGuid();
+                    list.Add(endpoint);
                 }
                 if (db.Count(c => c.EndPointName == "阿里华北1") == 0)
                 {
-                    var data3 = new CloudServerEndPoint();
-                    data3.BucketName = "zybbackhb1";
-                    data3.EndPointHost = "oss-cn-qingdao-internal.aliyuncs.com";
-                    data3.EndPointName = "阿里华北1";
-                    data3.Id = Guid.NewGuid();
-                    list.Add(data3);
+                    var endpoint = new CloudServerEndPoint();
+                    endpoint.BucketName = "zybbackhb1";
+                    endpoint.EndPointHost = "oss-cn-qingdao-internal.aliyuncs.com";
+                    endpoint.EndPointName = "阿里华北1";
+                    endpoint.Id = Guid.NewGuid();
+                    list.Add(endpoint);
                 }
                 if (db.Count(c => c.EndPointName == "阿里华北2") == 0)
                 {
-                    var data4 = new CloudServerEndPoint();
-                    data4.BucketName = "zybbackhb2";
-                    data4.EndPointHost = "oss-cn-beijing-internal.aliyuncs.com";
-                    data4.EndPointName = "阿里华北2";
-                    data4.Id = Guid.NewGuid();
-                    list.Add(data4);
+                    var endpoint = new CloudServerEndPoint();
+                    endpoint.BucketName = "zybbackhb2";
+                    endpoint.EndPointHost = "oss-cn-beijing-internal.aliyuncs.com";
+                    endpoint.EndPointName = "阿里华北2";
+                    endpoint.Id = Guid.NewGuid();
+                    list.Add(endpoint);
                 }
                 if (db.Count(c => c.EndPointName == "阿里华北3") == 0)
                 {
-                    var data5 = new CloudServerEndPoint();
-                    data5.BucketName = "zybbackhb3";
-                    data5.EndPointHost = "oss-cn-zhangjiakou-internal.aliyuncs.com";
-                    data5.EndPointName = "阿里华北3";
-                    data5.Id = Guid.NewGuid();
-                    list.Add(data5);
+                    var endpoint = new CloudServerEndPoint();
+                    endpoint.BucketName = "zybbackhb3";
+                    endpoint.EndPointHost = "oss-cn-zhangjiakou-internal.aliyuncs.com";
+                    endpoint.EndPointName = "阿里华北3";
+                    endpoint.Id = Guid.NewGuid();
+                    list.Add(endpoint);
                 }
                 if (db.Count(c => c.EndPointName == "阿里华北5") == 0)
                 {
-                    var data6 = new CloudServerEndPoint();
-                    data6.BucketName = "zybbackhb5";
-                    data6.EndPointHost = "oss-cn-huhehaote-internal.aliyuncs.com";
-                    data6.EndPointName = "阿里华北5";
-                    data6.Id = Guid.NewGuid();
-                    list.Add(data6);
+                    var endpoint = new CloudServerEndPoint();
+                    endpoint.BucketName = "zybbackhb5";
+                    endpoint.EndPointHost = "oss-cn-huhehaote-internal.aliyuncs.com";
+                    endpoint.EndPointName = "阿里华北5";
+                    endpoint.Id = Guid.NewGuid();
+                    list.Add(endpoint);
                 }
                 if (db.Count(c => c.EndPointName == "阿里华南1") == 0)
                 {
-                    var data7 = new CloudServerEndPoint();
-                    data7.BucketName = "zybbackhn1";
-                    data7.EndPointHost = "oss-cn-shenzhen-internal.aliyuncs.com";
-                    data7.EndPointName = "阿里华南1";
-                    data7.Id = Guid.NewGuid();
-                    list.Add(data7);
+                    var endpoint = new CloudServerEndPoint();
+                    endpoint.BucketName = "zybbackhn1";
+                    endpoint.EndPointHost = "oss-cn-shenzhen-internal.aliyuncs.com";
+                    endpoint.EndPointName = "阿里华南1";
+                    endpoint.Id = Guid.NewGuid();
+                    list.Add(endpoint);
                 }
                 if (db.Count(c => c.EndPointName == "阿里华南2") == 0)
                 {
-                    var data8 = new CloudServerEndPoint();
-                    data8.BucketName = "zybbackhn2";
-                    data8.EndPointHost = "oss-cn-heyuan-internal.aliyuncs.com";
-                    data8.EndPointName = "阿里华南2";
-                    data8.Id = Guid.NewGuid();
-                    list.Add(data8);
+                    var endpoint = new CloudServerEndPoint();
+                    endpoint.BucketName = "zybbackhn2";
+                    endpoint.EndPointHost = "oss-cn-heyuan-internal.aliyuncs.com";
+                    endpoint.EndPointName = "阿里华南2";
+                    endpoint.Id = Guid.NewGuid();
+                    list.Add(endpoint);
                 }
                 if (db.Count(c => c.EndPointName == "阿里西南1") == 0)
                 {
-                    var data9 = new CloudServerEndPoint();
-                    data9.BucketName = "zybbackxn1";
-                    data9.EndPointHost = "oss-cn-chengdu-internal.aliyuncs.com";
-                    data9.EndPointName = "阿里西南1";
-                    data9.Id = Guid.NewGuid();
-                    list.Add(data9);
+                    var endpoint = new CloudServerEndPoint();
+                    endpoint.BucketName = "zybbackxn1";
+                    endpoint.EndPointHost = "oss-cn-chengdu-internal.aliyuncs.com";
+                    endpoint.EndPointName = "阿里西南1";
+                    endpoint.Id = Guid.NewGuid();
+                    list.Add(endpoint);
                 }
 
                 // This entry keeps the same bucket but uses the public host rather than an
                 // internal one.
                 if (db.Count(c => c.EndPointName == "非阿里服务器") == 0)
                 {
-                    var data10 = new CloudServerEndPoint();
-                    data10.BucketName = "zybback";
-                    data10.EndPointHost = "oss-cn-hangzhou.aliyuncs.com";
-                    data10.EndPointName = "非阿里服务器";
-                    data10.Id = Guid.NewGuid();
-                    list.Add(data10);
+                    var endpoint = new CloudServerEndPoint();
+                    endpoint.BucketName = "zybback";
+                    endpoint.EndPointHost = "oss-cn-hangzhou.aliyuncs.com";
+                    endpoint.EndPointName = "非阿里服务器";
+                    endpoint.Id = Guid.NewGuid();
+                    list.Add(endpoint);
                 }
 
                 // All missing endpoints go in with one Insert. The full collection is then read
@@ -1305,7 +1303,7 @@ namespace TALLENEX.Logic
             }
         }
 
-        public static bool DeleteEndPoint(string BucketName, string EndPointHost)
+        public static bool DeleteEndPoint(string bucketname, string endpointhost)
         {
             try
             {
@@ -1313,7 +1311,7 @@ namespace TALLENEX.Logic
                 var db = liteDb.GetCollection<CloudServerEndPoint>();
                 // Only the first record that matches bucket and host is removed. A missing record
                 // still returns true.
-                var endpoint = db.FindOne(c => c.BucketName == BucketName && c.EndPointHost == EndPointHost);
+                var endpoint = db.FindOne(c => c.BucketName == bucketname && c.EndPointHost == endpointhost);
                 if (endpoint != null)
                 {
                     db.Delete(endpoint.Id);
@@ -1329,7 +1327,7 @@ namespace TALLENEX.Logic
         #endregion
 
         #region DebugTask 测试指令
-        public static int GetDebugTaskCount(int Id)
+        public static int GetDebugTaskCount(int id)
         {
             try
             {
@@ -1337,7 +1335,7 @@ namespace TALLENEX.Logic
                 var db = liteDb.GetCollection<DebugTask>();
                 // This returns the number of records with that Id. -1 means the read failed, so it
                 // can be told apart from 0.
-                return db.Count(c => c.Id == Id);
+                return db.Count(c => c.Id == id);
             }
             catch
             {
@@ -1347,9 +1345,9 @@ namespace TALLENEX.Logic
         /// <summary>
         /// 保存
         /// </summary>
-        /// <param name="d"></param>
+        /// <param name="task"></param>
         /// <returns></returns>
-        public static bool SaveDebugTaskCount(DebugTask d)
+        public static bool SaveDebugTaskCount(DebugTask task)
         {
             try
             {
@@ -1357,9 +1355,9 @@ namespace TALLENEX.Logic
                 var db = liteDb.GetCollection<DebugTask>();
                 // The record is inserted only when its Id is absent. An existing record is never
                 // changed, and the method still returns true.
-                if (db.Count(c => c.Id == d.Id) == 0)
+                if (db.Count(c => c.Id == task.Id) == 0)
                 {
-                    db.Insert(d);
+                    db.Insert(task);
                 }
                 return true;
             }

@@ -21,20 +21,20 @@ namespace TALLENEX.Logic
         /// <summary>
         /// 测试字符串是否能连接数据库
         /// </summary>
-        /// <param name="connstring">连接字符串</param>
+        /// <param name="datasource">连接字符串</param>
         /// <returns></returns>
-        public static bool TestConnstring(string connstring)
+        public static bool TestConnstring(string datasource)
         {
             try
             {
                 // Here the argument is used as the server name, not as a full connection string,
                 // and Windows authentication is always applied.
-                SqlConnectionStringBuilder str = new SqlConnectionStringBuilder();
+                SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
                 // A 5-second connect timeout keeps an unreachable host from stalling the test.
-                str.ConnectTimeout = 5;
-                str.DataSource = connstring;
-                str.IntegratedSecurity = true;
-                SqlConnection conn = new SqlConnection(str.ConnectionString);//创建数据库连接对象
+                builder.ConnectTimeout = 5;
+                builder.DataSource = datasource;
+                builder.IntegratedSecurity = true;
+                SqlConnection conn = new SqlConnection(builder.ConnectionString);//创建数据库连接对象
                 conn.Open();//打开数据库
                 conn.Close();//关闭数据库
                 return true;
@@ -65,7 +65,7 @@ namespace TALLENEX.Logic
             {
                 config = LiteDbHelper.GetSqlConnConfig(example_name);
             }
-            string connstr = "";
+            string connstr;
             if (config.VerifyType == 1)//windows身份验证
             {
                 // Port is concatenated with no separator, so it must carry its own prefix or be
@@ -158,7 +158,7 @@ namespace TALLENEX.Logic
                     version = version.Substring(0, 22);//数据库 版本 前几位
                 }
                 conn.Close();
-                string sql = "";
+                string sql;
                 // Doubling ']' keeps the name inside its bracketed identifier, and doubling the
                 // single quote keeps the path inside its string literal.
                 string safe_dbname = dbname.Replace("]", "]]");
@@ -332,8 +332,8 @@ namespace TALLENEX.Logic
             {
                 string hostname = Dns.GetHostName();
                
-                ServiceController[] scManager = ServiceController.GetServices();
-                foreach (ServiceController sc in scManager)
+                ServiceController[] services = ServiceController.GetServices();
+                foreach (ServiceController sc in services)
                 {
                     // The default instance runs as the MSSQLSERVER service, and named instances
                     // run as MSSQL$name.
@@ -389,7 +389,7 @@ namespace TALLENEX.Logic
                     version = version.Substring(0, 22);//数据库 版本 前几位
                 }
                 conn.Close();
-                string sql = "";
+                string sql;
                 if (version.Contains("2000"))
                 {
                     // USE cannot take a variable, so @p1 is only a placeholder that the bracketed

@@ -50,43 +50,43 @@ namespace TALLENEX.Logic
                     CheckpointDir = AppDomain.CurrentDomain.BaseDirectory + "CheckpointDir",
 
                 }; //若支持断点需要配置此项，注意检查是否具有写权限    
-                int nCount = 0;//当前重试：第几次重试
+                int attempt = 0;//当前重试：第几次重试
                 OssClient client = new OssClient(endpoint, accessKeyId, accessKeySecret);
-                int C_AllCount = 5;//重试总次数
-                DateTime tttt = DateTime.Now;
+                int maxattempts = 5;//重试总次数
+                DateTime start = DateTime.Now;
                 // Up to 5 attempts. Errors on earlier attempts are ignored, and each retry reuses
                 // the checkpoint.
-                for (; nCount < C_AllCount; nCount++)
+                for (; attempt < maxattempts; attempt++)
                 {
                     try
                     {
-                        PutObjectResult resultfile = client.ResumableUploadObject(request);
+                        PutObjectResult result = client.ResumableUploadObject(request);
 
-                        if (resultfile.HttpStatusCode == System.Net.HttpStatusCode.OK)
+                        if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
                         {
                             if (request.UploadStream != null)
                             {
                                 request.UploadStream.Close();
                             }
-                            if (resultfile.ResponseStream != null)
+                            if (result.ResponseStream != null)
                             {
-                                resultfile.ResponseStream.Close();
+                                result.ResponseStream.Close();
                             }
                             // A success result starts with "ok:" followed by the ETag, and callers
                             // should test for that prefix.
-                            return "ok:" + resultfile.ETag;
+                            return "ok:" + result.ETag;
                         }
                         else
                         {
-                            if (nCount >= C_AllCount - 1)//到达第5次 还未成功
+                            if (attempt >= maxattempts - 1)//到达第5次 还未成功
                             {
-                                return "HttpStatusCode:" + resultfile.HttpStatusCode;
+                                return "HttpStatusCode:" + result.HttpStatusCode;
                             }
                         }
                     }
                     catch (Exception e)
                     {
-                        if (nCount >= C_AllCount - 1)//到达第5次 还未成功
+                        if (attempt >= maxattempts - 1)//到达第5次 还未成功
                         {
                             Log.WriteLog(e.Message);
                             return "Exception1:" + e.Message;
@@ -95,8 +95,8 @@ namespace TALLENEX.Logic
 
                 }
 
-                DateTime ooot = DateTime.Now;
-                Console.WriteLine("时间:" + (ooot - tttt).TotalSeconds.ToString("0.0"));
+                DateTime end = DateTime.Now;
+                Console.WriteLine("时间:" + (end - start).TotalSeconds.ToString("0.0"));
                 // Reached only if the loop ends without returning; every path inside the loop
                 // returns on the last attempt.
                 return "unknown";
@@ -120,8 +120,7 @@ namespace TALLENEX.Logic
             try
             {
                 OssClient client = new OssClient(endpoint, accessKeyId, accessKeySecret);
-                OssObject Ossobject = client.GetObject(bucketName, objectName);
-                return Ossobject;
+                return client.GetObject(bucketName, objectName);
             }
             catch (Exception e)
             {
@@ -177,14 +176,13 @@ namespace TALLENEX.Logic
             try
             {
                 OssClient client = new OssClient(endpoint, accessKeyId, accessKeySecret);
-                ListObjectsRequest Request = new ListObjectsRequest(bucketName)
+                ListObjectsRequest request = new ListObjectsRequest(bucketName)
                 {
                     Marker = string.IsNullOrEmpty(nextMark) ? string.Empty : nextMark,
                     MaxKeys = max_num,
                     Prefix = startkey
                 };
-                ObjectListing result = client.ListObjects(Request);
-                return result;
+                return client.ListObjects(request);
             }
             catch (Exception e)
             {
@@ -254,8 +252,8 @@ namespace TALLENEX.Logic
         {
             try
             {
-                OssClient cleint = new OssClient(endpoint, accessKeyId, accessKeySecret);
-                cleint.DeleteObject(bucketName, objectName);
+                OssClient client = new OssClient(endpoint, accessKeyId, accessKeySecret);
+                client.DeleteObject(bucketName, objectName);
             }
             catch (Exception e)
             {
@@ -274,11 +272,11 @@ namespace TALLENEX.Logic
         {
             try
             {
-               OssClient cleint = new OssClient(endpoint, accessKeyId, accessKeySecret);
+               OssClient client = new OssClient(endpoint, accessKeyId, accessKeySecret);
                // Deletes in one batch, so objectNames should stay within the service's per-request
                // limit.
                DeleteObjectsRequest Request = new DeleteObjectsRequest(bucketName,objectNames);
-               DeleteObjectsResult deleteresult=cleint.DeleteObjects(Request);
+               DeleteObjectsResult deleteresult=client.DeleteObjects(Request);
                 if (deleteresult.HttpStatusCode != HttpStatusCode.OK)
                 {
                     Log.WriteLog("批量删除对象返回:" + JsonHelper.ObjectToJson(deleteresult.ResponseMetadata));
@@ -306,29 +304,29 @@ namespace TALLENEX.Logic
             try
             {
                 OssClient client = new OssClient(endpoint, accessKeyId, accessKeySecret);
-                bool recodflag_d = false;
+                bool hascheckpointdir = false;
                 if (!Directory.Exists(AppDomain.CurrentDomain.BaseDirectory + "CheckpointDir"))
                 {
                     try
                     {
                         Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + "CheckpointDir");
-                        recodflag_d = true;
+                        hascheckpointdir = true;
                     }
                     catch (Exception ex)
                     {
-                        recodflag_d = false;
+                        hascheckpointdir = false;
                     }
                 }
                 else
                 {
-                    recodflag_d = true;
+                    hascheckpointdir = true;
                 }
                 DownloadObjectRequest request = new DownloadObjectRequest(bucketName, objectName, save_filename)
                 {
 
                     PartSize = 8 * 1024 * 1024,
                     ParallelThreadCount = 10,
-                    CheckpointDir = recodflag_d ? AppDomain.CurrentDomain.BaseDirectory + "CheckpointDir" : "",
+                    CheckpointDir = hascheckpointdir ? AppDomain.CurrentDomain.BaseDirectory + "CheckpointDir" : "",
                 };
                 client.ResumableDownloadObject(request);
                 return "ok";

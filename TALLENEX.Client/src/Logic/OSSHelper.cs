@@ -47,7 +47,7 @@ namespace TALLENEX.Logic
                 //创建OSSCLIENT实例
                 OssClient client = new OssClient(endpoint, accessKeyId, accessKeySecret);
                 var trynum = 5;
-                DateTime sstart = DateTime.Now;
+                DateTime start = DateTime.Now;
                 for (; i < trynum; i++)
                 {
                     try
@@ -86,8 +86,8 @@ namespace TALLENEX.Logic
                         }
                     }
                 }
-                DateTime eend = DateTime.Now;
-                Console.WriteLine("时间:" + (eend - sstart).TotalSeconds.ToString("0.0"));
+                DateTime end = DateTime.Now;
+                Console.WriteLine("时间:" + (end - start).TotalSeconds.ToString("0.0"));
                 return "unknown";
             }
             catch (Exception ex)
@@ -110,8 +110,7 @@ namespace TALLENEX.Logic
             try
             {
                 OssClient client = new OssClient(endpoint, accessKeyId, accessKeySecret);
-                var getobject = client.GetObject(bucketName, objectName);
-                return getobject;
+                return client.GetObject(bucketName, objectName);
             }
             catch (Exception)
             {
@@ -170,8 +169,7 @@ namespace TALLENEX.Logic
                     MaxKeys = max_num,
                     Prefix = startkey
                 };
-                var listObjectResult = client.ListObjects(listObjectsRequest);
-                return listObjectResult;
+                return client.ListObjects(listObjectsRequest);
             }
             catch (Exception)
             {
@@ -292,7 +290,7 @@ namespace TALLENEX.Logic
         {
             try
             {
-                OssClient Client = new OssClient(endpoint, accessKeyId, accessKeySecret);
+                OssClient client = new OssClient(endpoint, accessKeyId, accessKeySecret);
                 bool ischeckpointdir = false;
                 if (!Directory.Exists(AppDomain.CurrentDomain.BaseDirectory + "CheckpointDir"))
                 {
@@ -322,7 +320,7 @@ namespace TALLENEX.Logic
                     // 设置断点文件存储目录，例如存储文件下载的进度信息等
                     CheckpointDir = ischeckpointdir ? AppDomain.CurrentDomain.BaseDirectory + "CheckpointDir" : "",
                 };
-                Client.ResumableDownloadObject(request);
+                client.ResumableDownloadObject(request);
                 return "ok";
             }
             catch (Exception ex)
