@@ -383,7 +383,7 @@ namespace TALLENEX.Tests
             Assert.Equal("ok", ClientApi("ShowNotify&title=" + CommonHelper.DesEncrypt("账友宝-云版正在备份") + "&msg=" + CommonHelper.DesEncrypt("Sales 1/2")));
             Assert.True(StandIns.WaitFor(() => Application.OpenForms.Cast<Form>().ToList().Any(f => f.Text == "Sales 1/2"), 15));
             Assert.Equal("ok", ClientApi("HideNoitfy"));
-            Assert.False(My<System.Timers.Timer>("ShowNotifyTime").Enabled);
+            Assert.False(My<System.Timers.Timer>("ShowNotifyTimer").Enabled);
         }
 
         [Fact]

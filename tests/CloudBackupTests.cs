@@ -191,7 +191,7 @@ namespace TALLENEX.Tests
 
             var ticked = new[] { Record("DEL_Sales_20240101000002.tallenex", 10, "two"), Record("DEL_Stock_20240101000002.tallenex", 10, "three"), Record("DEL_Old_1", 3) };
             Tick(ticked);
-            Click("dSkinButton1_Click");
+            Click("btn_delete_multiple_Click");
             Assert.Equal("是否删除所选备份？", Answer(DialogResult.Yes));
             Assert.True(StandIns.WaitFor(() => ticked.Take(2).All(c => !InCloud(c.OSSName)), 20));
             Assert.All(ticked, c => Assert.Null(LiteDbHelper.GetBackUpInfoById(c.id)));
@@ -206,7 +206,7 @@ namespace TALLENEX.Tests
             Tick(new BackUpInfo[0]);
             Click("btn_down_multiple_Click");
             Assert.Equal("请勾选要下载的备份", Answer());
-            Click("dSkinButton1_Click");
+            Click("btn_delete_multiple_Click");
             Assert.Equal("请勾选要删除的备份", Answer());
             ClickCell(rows[0].id, 4);
             Assert.Equal("注册信息不匹配", Answer());

@@ -47,11 +47,11 @@ namespace TALLENEX.Client
 
             db_combox.ItemTemplate = typeof(DuiCheckBox);
             db_combox.InnerListBox.Width = 234;
-            List<DuiCheckBox> listehf = new List<DuiCheckBox>();
+            List<DuiCheckBox> checkboxes = new List<DuiCheckBox>();
 
-            List<String> DbExamples_Str = DbExamples.Select(c => c.ExampleName).ToList();
+            List<String> dbexamplenames = DbExamples.Select(c => c.ExampleName).ToList();
 
-            foreach (String item in DbExamples_Str)
+            foreach (String item in dbexamplenames)
             {
                 DuiCheckBox ck = new DuiCheckBox();
 
@@ -72,7 +72,6 @@ namespace TALLENEX.Client
                 };
                 ck.MouseClick += (a, b) =>
                 {
-                    var tag = ck.Tag;
                     List<SqlConnConfig> DbExamplesClone = LiteDbHelper.GetSqlConnConfigList();
                     DuiCheckBox checkbox = a as DuiCheckBox;
                     if (checkbox.Checked)
@@ -111,11 +110,11 @@ namespace TALLENEX.Client
                     this.gridList1.DataBind();
                 };
 
-                listehf.Add(ck);
+                checkboxes.Add(ck);
             }
 
             this.db_combox.Items.Clear();
-            this.db_combox.Items.AddRange(listehf);
+            this.db_combox.Items.AddRange(checkboxes);
 
             if (this.db_combox.Items.Count > 15)
             {
@@ -142,13 +141,12 @@ namespace TALLENEX.Client
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void db_selectall_CheckedChanged(object sender, EventArgs e)
         {
             var examples = LiteDbHelper.GetSqlConnConfigList();
             SelectExamples.Clear();
             if (db_selectall.Checked)
             {
-                var AllSource = this.db_combox.DataSource;
                 this.db_combox.Items.ToList().ForEach(c =>
                 {
                     var config = examples.FirstOrDefault(f => f.ExampleName == c.Text);
@@ -191,7 +189,6 @@ namespace TALLENEX.Client
                     System.Data.DataTable SqlInstanceTable = MSSQLHelper.GetSqlServerExample();
                     List<String> DbServices = MSSQLHelper.GetDBServices();
                     List<SqlConnConfig> DbExamplesClone = LiteDbHelper.GetSqlConnConfigList();
-                    int addNum = 0;
                     foreach (DataRow dr in SqlInstanceTable.Rows)
                     {
                         var srvname = dr[0].ToString();
@@ -199,8 +196,8 @@ namespace TALLENEX.Client
                         var NameExist = DbServices.Where(c => c == name).Count() > 0;
                         if (NameExist)
                         {
-                            var HasConfigExist = DbExamplesClone.Where(c => c.ExampleName == name).Count() == 0;
-                            if (hostname == srvname && HasConfigExist)
+                            var isnewconfig = DbExamplesClone.Where(c => c.ExampleName == name).Count() == 0;
+                            if (hostname == srvname && isnewconfig)
                             {
                                 SqlConnConfig config = new SqlConnConfig();
                                 config.DataBase = "";
@@ -214,8 +211,6 @@ namespace TALLENEX.Client
                                 config.UserId = "";
                                 config.VerifyType = 1;
                                 DbExamplesClone.Add(config);
-
-                                addNum += 1;
                             }
                         }
                         
@@ -248,7 +243,7 @@ namespace TALLENEX.Client
             {
                 if (ServiceController.GetServices().Where(c => c.ServiceName == "TALLENEXBackUpService").Count() == 0)
                 {
-                    string windows = WinServiceApiHelper.RunCmd(new List<string> {
+                    WinServiceApiHelper.RunCmd(new List<string> {
                     "C:\\Windows\\Microsoft.NET\\Framework\\v4.0.30319\\InstallUtil.exe \""+AppDomain.CurrentDomain.BaseDirectory+"TALLENEX.BackUpService.exe\""
                 }, false);
                 }
@@ -432,7 +427,7 @@ namespace TALLENEX.Client
             LiteDbHelper.SaveBackUpConfig(config);
         }
 
-        private void r1_hour_ValueChanged(object sender, EventArgs e)
+        private void r_day_hour_ValueChanged(object sender, EventArgs e)
         {
             var num = r_day_hour.Value;
             if (num.ToString().Contains("."))

@@ -209,18 +209,18 @@ namespace TALLENEX.Client
                             var beginIndex = item.Key.IndexOf('_');
                             var lastIndex = item.Key.LastIndexOf('_');
                             var dbName = item.Key.Substring(beginIndex + 1, lastIndex - beginIndex - 1);
-                            var timeStrStr = item.Key.Substring(lastIndex + 1, 14);
+                            var timetext = item.Key.Substring(lastIndex + 1, 14);
                             // This turns the 14 digits yyyyMMddHHmmss into "yyyy-MM-dd HH:mm:ss"
                             // so DateTime.Parse accepts it. Each Insert index already counts the
                             // separators added before it.
-                            timeStrStr = timeStrStr.Insert(4, "-").Insert(7, "-").Insert(10, " ").Insert(13, ":").Insert(16, ":");
-                            model.BackUpTime = DateTime.Parse(timeStrStr);
+                            timetext = timetext.Insert(4, "-").Insert(7, "-").Insert(10, " ").Insert(13, ":").Insert(16, ":");
+                            model.BackUpTime = DateTime.Parse(timetext);
                             model.CreateTime = model.BackUpTime;
                             model.DbName = dbName;
                             model.ExampleName = "";
                             model.FailReason = "";
                             model.id = Guid.NewGuid();
-                            model.IsZipBackUpFile = item.Key.EndsWith("zip") ? true : false;
+                            model.IsZipBackUpFile = item.Key.EndsWith("zip");
                             model.OSSName = item.Key;
                             // Sizes are stored in whole megabytes, rounded up. An exact 3 MiB
                             // (3145728 bytes) gives 3, and 3.2 MiB gives 3 + 1 = 4.
@@ -309,7 +309,7 @@ namespace TALLENEX.Client
         /// <summary>
         /// 批量删除
         /// </summary>
-        private void dSkinButton1_Click(object sender, EventArgs e)
+        private void btn_delete_multiple_Click(object sender, EventArgs e)
         {
             List<BackUpInfo> backupList = new List<BackUpInfo>();
             foreach (DSkinGridListRow dr in this.gridList2.Rows)
@@ -348,7 +348,6 @@ namespace TALLENEX.Client
         {
             if (e.CellIndex == 4)
             {
-                var t = (e.Item.RowData as BackUpInfo);
             }
         }
 
@@ -573,13 +572,11 @@ namespace TALLENEX.Client
                         return;
                     }
                     var backConfig = LiteDbHelper.GetBackUpConfig();
-                    double singledbsize = 0;
                     // The space estimate runs only for clear category 2. In manual starts the user
                     // may still confirm a start when space looks short.
                     if (backConfig.ClearCatetory == 2)
                     {
-                        var calcResult = CalcDataBaseSize(out string strresult, out double dbsize);
-                        singledbsize = dbsize;
+                        var calcResult = CalcDataBaseSize(out _, out double singledbsize);
                         if (calcResult != "ok")
                         {
                             if (category == 2)
@@ -611,8 +608,7 @@ namespace TALLENEX.Client
                             LiteDbHelper.SaveBackUpTaskRunState(backTaskInfo);
 
                             var config = LiteDbHelper.GetBackUpConfig();
-                            string log = "";
-                            log = "手动启动备份";
+                            string log = "手动启动备份";
                             if (config.R_Day)
                             {
                                 log += $"备份方式:1,时间:{config.R_Day_Hour}时{config.R_Day_Minute}分";
@@ -818,9 +814,6 @@ namespace TALLENEX.Client
             }
             if (MessageBox.Show("是否下载云盘文件？", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
-                var okey = Properties.Resources.OKey;
-                var osecret = Properties.Resources.OSecert;
-
                 FolderBrowserDialog fbd = new FolderBrowserDialog();
                 if (fbd.ShowDialog() == DialogResult.OK)
                 {

@@ -237,7 +237,7 @@ namespace TALLENEX.Client
             this.db_selectall.Name = "db_selectall";
             this.db_selectall.Size = new System.Drawing.Size(54, 22);
             this.db_selectall.Text = "全选";
-            this.db_selectall.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+            this.db_selectall.CheckedChanged += new System.EventHandler(this.db_selectall_CheckedChanged);
             // label5
             this.label5.Location = new System.Drawing.Point(12, 66);
             this.label5.Name = "label5";
@@ -306,7 +306,7 @@ namespace TALLENEX.Client
             this.r_day_hour.Maximum = new decimal(new int[] { 23, 0, 0, 0 });
             this.r_day_hour.Name = "r_day_hour";
             this.r_day_hour.Size = new System.Drawing.Size(46, 23);
-            this.r_day_hour.ValueChanged += new System.EventHandler(this.r1_hour_ValueChanged);
+            this.r_day_hour.ValueChanged += new System.EventHandler(this.r_day_hour_ValueChanged);
             // label6
             this.label6.Location = new System.Drawing.Point(118, 7);
             this.label6.Name = "label6";
@@ -556,7 +556,7 @@ namespace TALLENEX.Client
             this.btn_delete_multiple.Radius = 5;
             this.btn_delete_multiple.Size = new System.Drawing.Size(100, 27);
             this.btn_delete_multiple.Text = "批量删除";
-            this.btn_delete_multiple.Click += new System.EventHandler(this.dSkinButton1_Click);
+            this.btn_delete_multiple.Click += new System.EventHandler(this.btn_delete_multiple_Click);
             // dSkinButton2 (未使用)
             this.dSkinButton2.Location = new System.Drawing.Point(360, 7);
             this.dSkinButton2.Name = "dSkinButton2";

@@ -31,19 +31,19 @@ namespace TALLENEX.Client
         {
             try
             {
-                if (ShowNotifyTime == null)
+                if (ShowNotifyTimer == null)
                 {
-                    ShowNotifyTime = new System.Timers.Timer();
-                    ShowNotifyTime.Interval = 5000;
+                    ShowNotifyTimer = new System.Timers.Timer();
+                    ShowNotifyTimer.Interval = 5000;
                 }
-                if (ShowNotifyTime.Enabled)
+                if (ShowNotifyTimer.Enabled)
                 {
-                    ShowNotifyTime.Stop();
-                    ShowNotifyTime.Enabled = false;
+                    ShowNotifyTimer.Stop();
+                    ShowNotifyTimer.Enabled = false;
                 }
                 if (ShowNotifyHandler != null)
                 {
-                    ShowNotifyTime.Elapsed -= ShowNotifyHandler;
+                    ShowNotifyTimer.Elapsed -= ShowNotifyHandler;
                 }
                 ShowNotifyHandler = delegate
                 {
@@ -52,25 +52,25 @@ namespace TALLENEX.Client
                         notifyIcon1.ShowBalloonTip(3500, title, msg, ToolTipIcon.Info);
                     }));
                 };
-                ShowNotifyTime.Elapsed += ShowNotifyHandler;
-                ShowNotifyTime.Enabled = true;
-                ShowNotifyTime.Start();
+                ShowNotifyTimer.Elapsed += ShowNotifyHandler;
+                ShowNotifyTimer.Enabled = true;
+                ShowNotifyTimer.Start();
             }
             catch (Exception ex)
             {
                 Log.WriteLog("显示气泡异常:" + ex.Message, false);
             }
         }
-        public void HideNoitfy()
+        public void HideNotify()
         {
             try
             {
-                if (ShowNotifyTime != null)
+                if (ShowNotifyTimer != null)
                 {
-                    if (ShowNotifyTime.Enabled)
+                    if (ShowNotifyTimer.Enabled)
                     {
-                        ShowNotifyTime.Stop();
-                        ShowNotifyTime.Enabled = false;
+                        ShowNotifyTimer.Stop();
+                        ShowNotifyTimer.Enabled = false;
                     }
                 }
             }
@@ -105,12 +105,12 @@ namespace TALLENEX.Client
                 this.Invoke(new Action(() =>
                 {
                     //停止ClientRun计时器
-                    if (ClientRunStateTime != null)
+                    if (ClientRunStateTimer != null)
                     {
                         try
                         {
-                            ClientRunStateTime.Stop();
-                            ClientRunStateTime.Close();
+                            ClientRunStateTimer.Stop();
+                            ClientRunStateTimer.Close();
                             Process p_clientrunstate = Process.GetProcesses().FirstOrDefault(s => s.ProcessName == "TALLENEX.Client.State");
                             if (p_clientrunstate != null)
                             {
@@ -136,19 +136,18 @@ namespace TALLENEX.Client
         {
             try
             {
-                string ClientListenUrl = "";
-                ClientListenUrl = CommonHelper.ClientHost.Replace("?", "");
-                if (ClientHttpRequest != null)
+                string clientlistenurl = CommonHelper.ClientHost.Replace("?", "");
+                if (ClientHttpListener != null)
                 {
-                    if (ClientHttpRequest.IsListening)
+                    if (ClientHttpListener.IsListening)
                     {
-                        ClientHttpRequest.Close();
+                        ClientHttpListener.Close();
                     }
                 }
-                ClientHttpRequest = new System.Net.HttpListener();
-                ClientHttpRequest.Prefixes.Add(ClientListenUrl);
-                ClientHttpRequest.Start();
-                ClientHttpRequest.BeginGetContext(new AsyncCallback(GetClientContextCallBack), null);
+                ClientHttpListener = new System.Net.HttpListener();
+                ClientHttpListener.Prefixes.Add(clientlistenurl);
+                ClientHttpListener.Start();
+                ClientHttpListener.BeginGetContext(new AsyncCallback(GetClientContextCallBack), null);
                 Log.WriteLog("创建前台监听", false);
                 return "ok";
             }
@@ -161,18 +160,18 @@ namespace TALLENEX.Client
         /// <summary>
         /// 客户端接受前台控件监听
         /// </summary>
-        private void GetClientContextCallBack(IAsyncResult AsyncResult)
+        private void GetClientContextCallBack(IAsyncResult asyncResult)
         {  
             try
             {
-                HttpListenerContext request = ClientHttpRequest.EndGetContext(AsyncResult);
-                ClientHttpRequest.BeginGetContext(new AsyncCallback(GetClientContextCallBack), null);
+                HttpListenerContext context = ClientHttpListener.EndGetContext(asyncResult);
+                ClientHttpListener.BeginGetContext(new AsyncCallback(GetClientContextCallBack), null);
                 try
                 {
-                    string sign = request.Request.QueryString["sign"];
+                    string sign = context.Request.QueryString["sign"];
                     // The service sends this header; a web page cannot add it to a request to this
                     // host without the listener's consent, so a browser's request runs no command.
-                    if (request.Request.Headers["X-Requested-With"] == null) sign = "";
+                    if (context.Request.Headers["X-Requested-With"] == null) sign = "";
                     string response_content = "";
                     byte[] response_bytes = null;
                     string response_content_type = "application/text";
@@ -194,7 +193,7 @@ namespace TALLENEX.Client
                             response_content = "ok";
                             break;
                         case "ShowMessage":
-                            string msg = request.Request.QueryString["msg"];
+                            string msg = context.Request.QueryString["msg"];
                             msg = CommonHelper.DesDecrypt(msg);
                             ShowServiceMessage(msg);
                             response_content = "ok";
@@ -218,52 +217,52 @@ namespace TALLENEX.Client
                             response_content = "ok";
                             break;
                         case "ShowNotify":
-                            string title = request.Request.QueryString["title"];
-                            string noitfy_msg = request.Request.QueryString["msg"];
+                            string title = context.Request.QueryString["title"];
+                            string notify_msg = context.Request.QueryString["msg"];
                             title = CommonHelper.DesDecrypt(title);
-                            noitfy_msg = CommonHelper.DesDecrypt(noitfy_msg);
-                            ShowNotify(title, noitfy_msg);
+                            notify_msg = CommonHelper.DesDecrypt(notify_msg);
+                            ShowNotify(title, notify_msg);
                             response_content = "ok";
                             break;
                         case "HideNoitfy":
-                            HideNoitfy();
+                            HideNotify();
                             response_content = "ok";
                             break;
                     }
-                    request.Response.StatusCode = 200;
-                    request.Response.Headers.Add("Access-Control-Allow-Origin", "*");
-                    request.Response.ContentType = response_content_type;
-                    request.Response.ContentEncoding = Encoding.UTF8;
+                    context.Response.StatusCode = 200;
+                    context.Response.Headers.Add("Access-Control-Allow-Origin", "*");
+                    context.Response.ContentType = response_content_type;
+                    context.Response.ContentEncoding = Encoding.UTF8;
                     if (response_content_type == "application/text")
                     {
                         byte[] data = Encoding.UTF8.GetBytes(response_content);
-                        request.Response.ContentLength64 = data.Length;
-                        Stream myResponseStream1 = request.Response.OutputStream;
-                        myResponseStream1.Write(data, 0, data.Length);
-                        myResponseStream1.Close();
+                        context.Response.ContentLength64 = data.Length;
+                        Stream output = context.Response.OutputStream;
+                        output.Write(data, 0, data.Length);
+                        output.Close();
                     }
                     else if (response_content_type == "application/octet-stream")
                     {
-                        request.Response.ContentLength64 = response_bytes.Length;
-                        Stream myResponseStream1 = request.Response.OutputStream;
-                        myResponseStream1.Write(response_bytes, 0, response_bytes.Length);
-                        myResponseStream1.Close();
+                        context.Response.ContentLength64 = response_bytes.Length;
+                        Stream output = context.Response.OutputStream;
+                        output.Write(response_bytes, 0, response_bytes.Length);
+                        output.Close();
                     }
-                    request.Response.Close();
+                    context.Response.Close();
                 }
                 catch (Exception ex)
                 {
                     Log.WriteLog("Client http处理异常:" + ex.Message, false);
                     try
                     {
-                        request.Response.StatusCode = 500;
-                        request.Response.ContentType = "application/text";
-                        request.Response.ContentEncoding = Encoding.UTF8;
+                        context.Response.StatusCode = 500;
+                        context.Response.ContentType = "application/text";
+                        context.Response.ContentEncoding = Encoding.UTF8;
                         var catch_data = Encoding.UTF8.GetBytes("System Error:" + ex.Message);
-                        request.Response.ContentLength64 = catch_data.Length;
-                        Stream myResponseStream1 = request.Response.OutputStream;
-                        myResponseStream1.Write(catch_data, 0, catch_data.Length);
-                        myResponseStream1.Close();
+                        context.Response.ContentLength64 = catch_data.Length;
+                        Stream output = context.Response.OutputStream;
+                        output.Write(catch_data, 0, catch_data.Length);
+                        output.Close();
                     }
                     catch (Exception ex2)
                     {

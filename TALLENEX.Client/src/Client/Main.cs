@@ -113,7 +113,7 @@ namespace TALLENEX.Client
         private DSkinPanel dSkinPanel1;
         private ToolStripMenuItem 同步云盘列表ToolStripMenuItem;
 
-        private System.Net.HttpListener ClientHttpRequest { get; set; }
+        private System.Net.HttpListener ClientHttpListener { get; set; }
 
         private List<SqlConnConfig> SelectExamples { get; set; }
 
@@ -123,9 +123,9 @@ namespace TALLENEX.Client
 
         private bool BackUpTaskRunState { get; set; }
 
-        private System.Timers.Timer ShowNotifyTime { get; set; }
+        private System.Timers.Timer ShowNotifyTimer { get; set; }
 
-        private System.Timers.Timer ClientRunStateTime { get; set; }
+        private System.Timers.Timer ClientRunStateTimer { get; set; }
 
         private string[] MainArgs { get; set; }
 
@@ -162,11 +162,11 @@ namespace TALLENEX.Client
         {
             if (CommonInfo.VersionNumber==1005&&LiteDbHelper.GetDebugTaskCount(10050001) == 0)
             {
-                CloudServerEndPoint czend = LiteDbHelper.GetEndPoint("zybbackhb1", "oss-cn-qingdao-internal-aliyuncs.com");
-                if (czend != null)
+                CloudServerEndPoint endpoint = LiteDbHelper.GetEndPoint("zybbackhb1", "oss-cn-qingdao-internal-aliyuncs.com");
+                if (endpoint != null)
                 {
-                    czend.EndPointHost = "oss-cn-qingdao-internal.aliyuncs.com";
-                    LiteDbHelper.SaveEndPointById(czend);
+                    endpoint.EndPointHost = "oss-cn-qingdao-internal.aliyuncs.com";
+                    LiteDbHelper.SaveEndPointById(endpoint);
 
                     BackUpConfig backUpConfig = LiteDbHelper.GetBackUpConfig();
                     if (backUpConfig.BucketName == "zybbackhb1" && backUpConfig.EndPointHost == "oss-cn-qingdao-internal-aliyuncs.com")
@@ -254,8 +254,8 @@ namespace TALLENEX.Client
                 {
                     Log.WriteLog("↑↑↑↑↑↑客户端更新升级↑↑↑↑↑↑", true);
                     WebClient client = new WebClient();
-                    string FileName = $"{serverResult.msg}_{Convert.ToInt32(serverResult.data)}.zip";
-                    client.DownloadFile(CommonHelper.ServerApiHost.Replace("ServiceApi/", "") + "UpdateFiles/" + FileName, AppDomain.CurrentDomain.BaseDirectory + "TALLENEXUpdate.zip");
+                    string filename = $"{serverResult.msg}_{Convert.ToInt32(serverResult.data)}.zip";
+                    client.DownloadFile(CommonHelper.ServerApiHost.Replace("ServiceApi/", "") + "UpdateFiles/" + filename, AppDomain.CurrentDomain.BaseDirectory + "TALLENEXUpdate.zip");
                     CommonHelper.StopTALLENEXService();
                     notifyIcon1.Dispose();
                     System.Diagnostics.Process.Start("TALLENEX.Update.exe");
@@ -284,7 +284,7 @@ namespace TALLENEX.Client
         private void panel1_MouseDown(object sender, MouseEventArgs e)
         {
             Main.ReleaseCapture();
-            WinApi.PostMessage(base.Handle, Main.WM_SYSCOMMAND, 61458, 0);
+            WinApi.PostMessage(base.Handle, Main.WM_SYSCOMMAND, SC_MOVE + HTCAPTION, 0);
         }
         private void Main_FormClosing(object sender, FormClosingEventArgs e)
         {
@@ -296,14 +296,14 @@ namespace TALLENEX.Client
         }
         public void SetClientStateTimer()
         {
-            ClientRunStateTime = new System.Timers.Timer();
-            ClientRunStateTime.Interval = 5000;
-            ClientRunStateTime.Enabled = true;
-            ClientRunStateTime.Elapsed += (a, b) =>
+            ClientRunStateTimer = new System.Timers.Timer();
+            ClientRunStateTimer.Interval = 5000;
+            ClientRunStateTimer.Enabled = true;
+            ClientRunStateTimer.Elapsed += (a, b) =>
             {
                 try
                 {
-                    ClientRunStateTime.Stop();
+                    ClientRunStateTimer.Stop();
                     if (Process.GetProcesses().Count(c => c.ProcessName == "TALLENEX.Client.State") == 0)
                     {
                         System.Diagnostics.Process.Start(AppDomain.CurrentDomain.BaseDirectory + "TALLENEX.Client.State.exe");
@@ -314,10 +314,10 @@ namespace TALLENEX.Client
                 }
                 finally
                 {
-                    ClientRunStateTime.Start();
+                    ClientRunStateTimer.Start();
                 }
             };
-            ClientRunStateTime.Start();
+            ClientRunStateTimer.Start();
         }
         public void LoadConfigJson()
         {
@@ -378,12 +378,12 @@ namespace TALLENEX.Client
         {
             if (MessageBox.Show("是否退出账友宝-云版？", "", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
-                if (ClientRunStateTime != null)
+                if (ClientRunStateTimer != null)
                 {
                     try
                     {
-                        ClientRunStateTime.Stop();
-                        ClientRunStateTime.Close();
+                        ClientRunStateTimer.Stop();
+                        ClientRunStateTimer.Close();
                         Process p= Process.GetProcesses().FirstOrDefault(c => c.ProcessName == "TALLENEX.Client.State");
                         if (p!=null)
                         {
@@ -426,12 +426,12 @@ namespace TALLENEX.Client
                 int count = ServiceController.GetServices().Count(c => c.ServiceName == "TALLENEXBackUpService");
                 if (count>0 && MessageBox.Show("删除服务后备份将无法执行,是否删除? 重启账友宝-云版后可重新恢复", "", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
-                    if (ClientRunStateTime != null)
+                    if (ClientRunStateTimer != null)
                     {
                         try
                         {
-                            ClientRunStateTime.Stop();
-                            ClientRunStateTime.Close();
+                            ClientRunStateTimer.Stop();
+                            ClientRunStateTimer.Close();
                             Process p = Process.GetProcesses().FirstOrDefault(c => c.ProcessName == "TALLENEX.Client.State");
                             if (p != null)
                             {
