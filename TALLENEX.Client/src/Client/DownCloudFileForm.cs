@@ -25,7 +25,7 @@ namespace TALLENEX.Client
         /// <summary>
         /// 需要下载的文件编号
         /// </summary>
-        private List<Guid> backupid;
+        private List<Guid> backupids;
         /// <summary>
         /// 需要下载的备份文件
         /// </summary>
@@ -41,7 +41,7 @@ namespace TALLENEX.Client
         /// <summary>
         /// 当前正在下载的备份文件信息
         /// </summary>
-        private BackUpInfo now_down_back;
+        private BackUpInfo nowdownbackupinfo;
         /// <summary>
         /// 当前正在下载的文件路径
         /// </summary>
@@ -53,15 +53,15 @@ namespace TALLENEX.Client
         /// <summary>
         /// 云盘文件下载
         /// </summary>
-        /// <param name="backupid">需要下载的文件编号</param>
-        /// <param name="filepath">下载目录</param>
-        public DownCloudFileForm(List<Guid> backupid, string filepath)
+        /// <param name="backupids">需要下载的文件编号</param>
+        /// <param name="folderpath">下载目录</param>
+        public DownCloudFileForm(List<Guid> backupids, string folderpath)
         {
             InitializeComponent();
-            this.backupid = backupid;
+            this.backupids = backupids;
             // Appending a trailing backslash lets later code build file paths by plain
             // concatenation of this folder and a file name.
-            this.save_path = filepath.EndsWith("\\") ? filepath : filepath + "\\";
+            this.save_path = folderpath.EndsWith("\\") ? folderpath : folderpath + "\\";
             timer = new System.Timers.Timer();
         }
 
@@ -70,66 +70,66 @@ namespace TALLENEX.Client
             //获取OSS配置信息
             var backUpConfig = LiteDbHelper.GetBackUpConfig();
             var okey = TALLENEX.Client.Properties.Resources.OKey;
-            var osecert = TALLENEX.Client.Properties.Resources.OSecert; 
+            var osecret = TALLENEX.Client.Properties.Resources.OSecert; 
             //查询下载的文件信息
-            backup_items = LiteDbHelper.GetBackUpInfoById(backupid).OrderByDescending(c => c.CreateTime).ToList();
-            foreach (var itme in backup_items)
+            backup_items = LiteDbHelper.GetBackUpInfoById(backupids).OrderByDescending(c => c.CreateTime).ToList();
+            foreach (var item in backup_items)
             {
                 DSkinLabel title = new DSkinLabel();
                 // Controls are named from the OSSName plus a suffix so the download thread and the
                 // timer can find them later with Controls.Find.
-                title.Name = itme.OSSName+"_name";
-                title.Text = itme.OSSName.Replace(".tallenex", ".bak") + "　下载进度:";
+                title.Name = item.OSSName+"_name";
+                title.Text = item.OSSName.Replace(".tallenex", ".bak") + "　下载进度:";
                 title.Margin = new Padding(3, 8, 0, 3);
                 down_panel.Controls.Add(title);
-                DSkinProgressBar pross = new DSkinProgressBar();
-                pross.Name = itme.OSSName+"_pross";
-                pross.BackColor = System.Drawing.Color.White;
-                pross.Borders.AllColor = System.Drawing.Color.Silver;
-                pross.Borders.AllWidth = 1;
-                pross.ForeColors = new System.Drawing.Color[] {
+                DSkinProgressBar progressbar = new DSkinProgressBar();
+                progressbar.Name = item.OSSName+"_pross";
+                progressbar.BackColor = System.Drawing.Color.White;
+                progressbar.Borders.AllColor = System.Drawing.Color.Silver;
+                progressbar.Borders.AllWidth = 1;
+                progressbar.ForeColors = new System.Drawing.Color[] {
             System.Drawing.Color.LimeGreen};
-                pross.Size = new System.Drawing.Size(430, 12);
+                progressbar.Size = new System.Drawing.Size(430, 12);
                 //获取下载文件大小（这使用下载文件的大小作为进度条的最大值了）
-                OssObject ossObject = OSSHelper.GetObject(backUpConfig.EndPointHost, backUpConfig.BucketName, okey, osecert, itme.OSSName);
+                OssObject ossObject = OSSHelper.GetObject(backUpConfig.EndPointHost, backUpConfig.BucketName, okey, osecret, item.OSSName);
                 if (ossObject != null)
                 {
                     // The object length in KB is the bar's Maximum, so that objects above 2 GB fit
                     // its int range; saved in OSSFileLength, the length in bytes is the divisor
                     // for the percentage.
-                    pross.Maximum = Convert.ToInt32(ossObject.ContentLength / 1024);
-                    itme.OSSFileLength = ossObject.ContentLength;//将长度保存起来，程序可后做随便用
+                    progressbar.Maximum = Convert.ToInt32(ossObject.ContentLength / 1024);
+                    item.OSSFileLength = ossObject.ContentLength;//将长度保存起来，程序可后做随便用
                 }
                 else {
                     // When the object cannot be fetched, OSSFileLength keeps whatever value it
                     // already had and the bar has no range.
-                    pross.Maximum = 0;
+                    progressbar.Maximum = 0;
                 }
                 
-                down_panel.Controls.Add(pross);
+                down_panel.Controls.Add(progressbar);
             }
             // This fixed-height label is added after the last progress bar and holds no text.
-            DSkinLabel des = new DSkinLabel();
-            des.Name = "temp_lab";
-            des.AutoSize = false;
-            des.Height = 10;
-            des.Margin = new Padding(3, 8, 0, 3);
-            down_panel.Controls.Add(des);
+            DSkinLabel spacer = new DSkinLabel();
+            spacer.Name = "temp_lab";
+            spacer.AutoSize = false;
+            spacer.Height = 10;
+            spacer.Margin = new Padding(3, 8, 0, 3);
+            down_panel.Controls.Add(spacer);
             //启动计时器
             timer.Interval = 3000;
             timer.Elapsed += Timer_Elapsed;
             timer.Start();
             //启动一个线程进行下载
-            Thread th = new Thread(() => {
+            Thread downloadthread = new Thread(() => {
                 try
                 {
                     var backUpConfig1 = LiteDbHelper.GetBackUpConfig();
-                    foreach (var itme in backup_items)
+                    foreach (var item in backup_items)
                     {
                         // These fields are shared with the timer callback, so they must be set
                         // before the download starts for progress to follow the current file.
-                        now_down_back = itme;
-                        now_download_file_path = save_path + itme.OSSName.Replace(".tallenex", ".bak");
+                        nowdownbackupinfo = item;
+                        now_download_file_path = save_path + item.OSSName.Replace(".tallenex", ".bak");
                         // Any earlier local copy is removed before downloading. If the delete
                         // fails, the error is ignored and the download still goes ahead.
                         if (File.Exists(now_download_file_path)) {
@@ -142,26 +142,26 @@ namespace TALLENEX.Client
 
                             }
                         }
-                        var result = OSSHelper.DownloadObject(backUpConfig1.EndPointHost, backUpConfig1.BucketName, okey, osecert, itme.OSSName,save_path + itme.OSSName.Replace(".tallenex",".bak"));
+                        var result = OSSHelper.DownloadObject(backUpConfig1.EndPointHost, backUpConfig1.BucketName, okey, osecret, item.OSSName,save_path + item.OSSName.Replace(".tallenex",".bak"));
                         if (result == "ok")
                         {
                             // Controls belong to the UI thread, so every update from this thread
                             // goes through Invoke.
                             this.Invoke(new Action(() => {
-                                var lab_bak = down_panel.Controls.Find(now_down_back.OSSName+"_name",true);
+                                var lab_bak = down_panel.Controls.Find(nowdownbackupinfo.OSSName+"_name",true);
                                 if (lab_bak.Count() > 0) {
-                                    (lab_bak[0] as DSkinLabel).Text = now_down_back.OSSName.Replace(".tallenex", ".bak") + "　下载完成";
-                                    var pross = down_panel.Controls.Find(now_down_back.OSSName+"_pross",true)[0] as DSkinProgressBar;
-                                    pross.Value = Convert.ToInt32( now_down_back.OSSFileLength / 1024);
-                                    pross.Refresh();
+                                    (lab_bak[0] as DSkinLabel).Text = nowdownbackupinfo.OSSName.Replace(".tallenex", ".bak") + "　下载完成";
+                                    var progressbar = down_panel.Controls.Find(nowdownbackupinfo.OSSName+"_pross",true)[0] as DSkinProgressBar;
+                                    progressbar.Value = Convert.ToInt32( nowdownbackupinfo.OSSFileLength / 1024);
+                                    progressbar.Refresh();
                                 }
                             }));
                             
                         } else {
                             this.Invoke(new Action(() => {
-                                var lab_bak = down_panel.Controls.Find(now_down_back.OSSName + "_name", true);
+                                var lab_bak = down_panel.Controls.Find(nowdownbackupinfo.OSSName + "_name", true);
                                 if (lab_bak.Count() > 0) {
-                                    (lab_bak[0] as DSkinLabel).Text = now_down_back.OSSName.Replace(".tallenex", ".bak") + "　下载失败";
+                                    (lab_bak[0] as DSkinLabel).Text = nowdownbackupinfo.OSSName.Replace(".tallenex", ".bak") + "　下载失败";
                                 }
                             }));
                             
@@ -185,8 +185,8 @@ namespace TALLENEX.Client
             });
             // As a background thread, it does not keep the process alive once the application
             // exits.
-            th.IsBackground = true;
-            th.Start();
+            downloadthread.IsBackground = true;
+            downloadthread.Start();
         }
 
         /// <summary>
@@ -207,20 +207,20 @@ namespace TALLENEX.Client
                 try
                 {
                     base.Invoke(new Action(() => {
-                        var lab_name = down_panel.Controls.Find(now_down_back.OSSName + "_name", true);
+                        var lab_name = down_panel.Controls.Find(nowdownbackupinfo.OSSName + "_name", true);
                         if (lab_name.Count() > 0)
                         {
                             // Fraction of the file received, taken from the size of the ".tmp"
                             // file over the length read at load. For example, 5,242,880 of
                             // 10,485,760 bytes gives 0.5, which is shown as 50.00%.
-                            decimal a = (decimal)file.Length * 1.0m / ((decimal)now_down_back.OSSFileLength * 1.0m);
-                            decimal b = Math.Round(a, 4) * 100;
-                            (lab_name[0] as DSkinLabel).Text = now_down_back.OSSName.Replace(".tallenex", ".bak") + "　下载进度：" + b.ToString("0.00") + "%";
-                            var pross = down_panel.Controls.Find(now_down_back.OSSName + "_pross", true)[0] as DSkinProgressBar;
+                            decimal fraction = (decimal)file.Length / nowdownbackupinfo.OSSFileLength;
+                            decimal percent = Math.Round(fraction, 4) * 100;
+                            (lab_name[0] as DSkinLabel).Text = nowdownbackupinfo.OSSName.Replace(".tallenex", ".bak") + "　下载进度：" + percent.ToString("0.00") + "%";
+                            var progressbar = down_panel.Controls.Find(nowdownbackupinfo.OSSName + "_pross", true)[0] as DSkinProgressBar;
                             // The bar's Maximum was set to the full object length in KB, so the
                             // KB count on disk is the bar's Value.
-                            pross.Value = Convert.ToInt32(file.Length / 1024);
-                            pross.Refresh();
+                            progressbar.Value = Convert.ToInt32(file.Length / 1024);
+                            progressbar.Refresh();
                         }
                     }));
                 }

@@ -14,9 +14,9 @@ namespace TALLENEX.Client
         [STAThread]
         static void Main(string[] args)
         {
-            bool ret;
-            Mutex m = new Mutex(true, "TALLENEX.Client.exe", out ret);
-            if (!ret) //检测到已有相同程序运行
+            bool createdNew;
+            Mutex mutex = new Mutex(true, "TALLENEX.Client.exe", out createdNew);
+            if (!createdNew) //检测到已有相同程序运行
             {
                 //调用服务器动作控制
                 string html= BRIVEVEL.Utility.Library.HttpHelper.HttpGet(CommonHelper.ClientHost + "sign=GetTime", 5000);
@@ -29,15 +29,15 @@ namespace TALLENEX.Client
             }
             else //第一次运行本程序
             {
-                WindowsPrincipal pricipal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
-                bool hasAdministrativeRight = pricipal.IsInRole(WindowsBuiltInRole.Administrator);
+                WindowsPrincipal principal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
+                bool hasAdministrativeRight = principal.IsInRole(WindowsBuiltInRole.Administrator);
                 if (hasAdministrativeRight)
                 {
                     Application.EnableVisualStyles();
                     Application.SetCompatibleTextRenderingDefault(false);
                     Application.Run(new Main(args));
                     // keeps the mutex from being collected (and released) while the window is open
-                    GC.KeepAlive(m);
+                    GC.KeepAlive(mutex);
                 }
                 else
                 {
@@ -47,7 +47,7 @@ namespace TALLENEX.Client
                     processStartInfo.FileName = Application.ExecutablePath;
                     processStartInfo.Verb = "RunAs";
                     // the elevated copy must find the mutex free
-                    m.Close();
+                    mutex.Close();
                     try
                     {
                         Process.Start(processStartInfo);

@@ -101,7 +101,7 @@ namespace TALLENEX.Client.ConfigForms
             }
             // Loading the stored record first keeps any fields not set here.
             SqlConnConfig config = LiteDbHelper.GetSqlConnConfig("") ?? new SqlConnConfig();
-            string connStr = "";
+            string connStr;
             string dataSource = comboBox1.Text;
             // The default instance is written as "."; a named instance is written as ".\" plus its
             // name.

@@ -47,10 +47,10 @@ namespace TALLENEX.Client.ConfigForms
         }
         private void Init()
         {
-            var tempbackupConfig = LiteDbHelper.GetBackUpConfig();
-            checkBox1.Checked = tempbackupConfig.IsAutoRunBackUpTask;
-            checkBox2.Checked = tempbackupConfig.IsCompressBackUpFile;
-            text_backuppath.Text = tempbackupConfig.BackUpPath;
+            var backupConfig = LiteDbHelper.GetBackUpConfig();
+            checkBox1.Checked = backupConfig.IsAutoRunBackUpTask;
+            checkBox2.Checked = backupConfig.IsCompressBackUpFile;
+            text_backuppath.Text = backupConfig.BackUpPath;
 
             var list = LiteDbHelper.GetEndPoint();
             var items = new List<DuiLabel>();
@@ -69,7 +69,7 @@ namespace TALLENEX.Client.ConfigForms
                 // CloudServerEndPoint here.
                 label.Tag = item;
                 items.Add(label);
-                if (item.EndPointHost == tempbackupConfig.EndPointHost && item.BucketName == tempbackupConfig.BucketName)
+                if (item.EndPointHost == backupConfig.EndPointHost && item.BucketName == backupConfig.BucketName)
                 {
                     selectIndex = index;
                 }
@@ -118,25 +118,25 @@ namespace TALLENEX.Client.ConfigForms
 
         private void dSkinButton1_Click(object sender, EventArgs e)
         {
-            var path = new FolderBrowserDialog();
-            if (path.ShowDialog() == DialogResult.OK)
+            var dialog = new FolderBrowserDialog();
+            if (dialog.ShowDialog() == DialogResult.OK)
             {
                 var config = LiteDbHelper.GetBackUpConfig();
-                var p = path.SelectedPath;
+                var path = dialog.SelectedPath;
                 // The folder name is compared without regard to case, so the name is added at most
                 // once. For example, "D:\Data" becomes "D:\Data\TALLENEXBackUp\", and
                 // "D:\x\tallenexbackup" is kept as "D:\x\tallenexbackup\".
-                if (!p.EndsWith(@"\"))
+                if (!path.EndsWith(@"\"))
                 {
-                    p += @"\";
+                    path += @"\";
                 }
-                if (p.ToLower().EndsWith(@"TALLENEXBackUp\".ToLower()))
+                if (path.ToLower().EndsWith(@"TALLENEXBackUp\".ToLower()))
                 {
-                    text_backuppath.Text = p;
+                    text_backuppath.Text = path;
                 }
                 else
                 {
-                    text_backuppath.Text = p + @"TALLENEXBackUp\";
+                    text_backuppath.Text = path + @"TALLENEXBackUp\";
                 }
                 // The value saved is the displayed text, so the stored path always matches what
                 // the box shows.
@@ -208,11 +208,11 @@ namespace TALLENEX.Client.ConfigForms
                  config.BucketName = endpoint.BucketName;
 
                  var cusinfo = LiteDbHelper.GetCusInfo();
-                 var dic = new NameValueCollection();
-                 dic.Add("zybsn", cusinfo.SN);
-                 dic.Add("endpoint", config.EndPointHost);
-                 dic.Add("bucket", config.BucketName);
-                 var result = HttpHelper.HttpWebPost(CommonHelper.ServerApiHost + @"UpdateOSSBucketInfo", dic);
+                 var nvc = new NameValueCollection();
+                 nvc.Add("zybsn", cusinfo.SN);
+                 nvc.Add("endpoint", config.EndPointHost);
+                 nvc.Add("bucket", config.BucketName);
+                 var result = HttpHelper.HttpWebPost(CommonHelper.ServerApiHost + @"UpdateOSSBucketInfo", nvc);
                  // Host and bucket are saved locally only when the server answers "ok". On any
                  // other reply, the new line stays unsaved and IsBucketInfoToServer is left
                  // unchanged.
