@@ -107,12 +107,11 @@ namespace BRIVEVEL.MSSQL.Library
 
                 return true;
             }
-            catch (SqlException ex)
+            catch (SqlException)
             {
                 if (conn.State != ConnectionState.Closed)
                     conn.Close();
-                // The message is captured but not returned. Callers see only false.
-                string err = ex.Message;
+                // The message is not returned. Callers see only false.
                 return false;
             }
             catch (System.Exception)
@@ -148,7 +147,6 @@ namespace BRIVEVEL.MSSQL.Library
             {
                 if (conn.State != ConnectionState.Closed)
                     conn.Close();
-                string err = ex.Message;
                 // With throwException false, a failure is only visible as the false return value.
                 if (throwException)
                 {
@@ -197,9 +195,8 @@ namespace BRIVEVEL.MSSQL.Library
 
                 return true;
             }
-            catch (SqlException ex)
+            catch (SqlException)
             {
-                string err = ex.Message; ;
                 return false;
             }
         }
@@ -236,11 +233,10 @@ namespace BRIVEVEL.MSSQL.Library
                 conn.Close();
                 return true;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 if (conn.State != ConnectionState.Closed)
                     conn.Close();
-                string err = ex.Message;
                 return false;
             }
         }
@@ -269,11 +265,10 @@ namespace BRIVEVEL.MSSQL.Library
                 conn.Close();
                 return true;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 if (conn.State != ConnectionState.Closed)
                     conn.Close();
-                string err = ex.Message;
                 return false;
             }
         }
@@ -340,11 +335,10 @@ namespace BRIVEVEL.MSSQL.Library
 
                 return true;
             }
-            catch (SqlException ex)
+            catch (SqlException)
             {
                 if (conn.State != ConnectionState.Closed)
                     conn.Close();
-                string err = ex.Message;
 
                 return false;
             }
@@ -381,7 +375,6 @@ namespace BRIVEVEL.MSSQL.Library
                 if (conn.State != ConnectionState.Closed)
                     conn.Close();
 
-                string err = ex.Message;
                 if (throwException)
                 {
                     throw ex;
@@ -572,21 +565,17 @@ namespace BRIVEVEL.MSSQL.Library
                 conn.Close();
                 return ds.Tables[0];
             }
-            catch (SqlException ex)
+            catch (SqlException)
             {
                 if (conn.State != ConnectionState.Closed)
                     conn.Close();
-                string err = ex.Message;
-                DataTable temp = new DataTable();
-                return temp;
+                return new DataTable();
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 if (conn.State != ConnectionState.Closed)
                     conn.Close();
-                string err = ex.Message;
-                DataTable temp = new DataTable();
-                return temp;
+                return new DataTable();
             }
         }
         /// <summary>
@@ -617,8 +606,7 @@ namespace BRIVEVEL.MSSQL.Library
                 {
                     throw ex;
                 }
-                DataTable temp = new DataTable();
-                return temp;
+                return new DataTable();
             }
             catch (System.Exception ex)
             {
@@ -628,8 +616,7 @@ namespace BRIVEVEL.MSSQL.Library
                 {
                     throw ex;
                 }
-                DataTable temp = new DataTable();
-                return temp;
+                return new DataTable();
             }
         }
 
@@ -659,13 +646,11 @@ namespace BRIVEVEL.MSSQL.Library
                 // Only the first result set of the procedure or batch is returned.
                 return ds.Tables[0];
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 if (conn.State != ConnectionState.Closed)
                     conn.Close();
-                string err = ex.Message;
-                DataTable temp = new DataTable();
-                return temp;
+                return new DataTable();
             }
         }
 
@@ -689,21 +674,17 @@ namespace BRIVEVEL.MSSQL.Library
                 conn.Close();
                 return ds.Tables[0];
             }
-            catch (SqlException ex)
+            catch (SqlException)
             {
                 if (conn.State != ConnectionState.Closed)
                     conn.Close();
-                string err = ex.Message;
-                DataTable temp = new DataTable();
-                return temp;
+                return new DataTable();
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 if (conn.State != ConnectionState.Closed)
                     conn.Close();
-                string err = ex.Message;
-                DataTable temp = new DataTable();
-                return temp;
+                return new DataTable();
             }
         }
         /// <summary>
@@ -737,8 +718,7 @@ namespace BRIVEVEL.MSSQL.Library
                 {
                     throw ex;
                 }
-                DataTable temp = new DataTable();
-                return temp;
+                return new DataTable();
             }
             catch (Exception ex)
             {
@@ -748,8 +728,7 @@ namespace BRIVEVEL.MSSQL.Library
                 {
                     throw ex;
                 }
-                DataTable temp = new DataTable();
-                return temp;
+                return new DataTable();
             }
         }
 
@@ -779,8 +758,7 @@ namespace BRIVEVEL.MSSQL.Library
                 // On any failure, this closes the connection that carries the transaction, so the
                 // caller's transaction cannot be used afterwards.
                 trans.Connection.Close();
-                DataTable temp = new DataTable();
-                return temp;
+                return new DataTable();
             }
         }
 
@@ -1117,10 +1095,10 @@ namespace BRIVEVEL.MSSQL.Library
         /// <returns></returns>
         public static List<string> GetDBServices()
         {
-            List<string> _services = new List<string>();
+            List<string> instancenames = new List<string>();
             try
             {
-                string hosts = System.Net.Dns.GetHostName();
+                string hostname = System.Net.Dns.GetHostName();
                 System.ServiceProcess.ServiceController[] services = System.ServiceProcess.ServiceController.GetServices();
                 foreach (System.ServiceProcess.ServiceController ser in services)
                 {
@@ -1131,22 +1109,22 @@ namespace BRIVEVEL.MSSQL.Library
                     {
                         // Replacing the whole host name with the label means the default instance
                         // is always listed as "(默认实例名)", not as a server name.
-                        _services.Add(hosts.Replace(hosts, "(默认实例名)").Replace("\\", ""));
+                        instancenames.Add(hostname.Replace(hostname, "(默认实例名)").Replace("\\", ""));
                     }
                     else if (ser.ServiceName.ToLower().IndexOf("mssql$")!=-1)
                     {
                         // Keeps the text after "$". For example, "MSSQL$SQLEXPRESS" becomes
                         // "SQLEXPRESS".
-                        _services.Add(ser.ServiceName.Substring(ser.ServiceName.IndexOf("$")+1));
+                        instancenames.Add(ser.ServiceName.Substring(ser.ServiceName.IndexOf("$")+1));
                     }
                 }
-                return _services;
+                return instancenames;
             }
             catch (System.Exception)
             {
                 // If enumerating services fails part way, the instances found so far are still
                 // returned.
-                return _services;
+                return instancenames;
             }            
         }
         #endregion
@@ -1262,7 +1240,7 @@ namespace BRIVEVEL.MSSQL.Library
                 // into the SQL. A null name becomes an empty string, so the query fails and the
                 // method returns 0.
                 string safeName = db_name == null ? "" : db_name.Replace("]", "]]");
-                string sql = "";
+                string sql;
                 if (ishaslog)
                 {
                     // Sums the first data file (groupid 1) and the first log file (groupid 0) of
@@ -1327,11 +1305,11 @@ namespace BRIVEVEL.MSSQL.Library
                 // dot, not as schema plus table.
                 SqlCmd.Parameters.Add(new SqlParameter("@tableName", SqlDbType.NVarChar) { Value = "[" + tableName + "]" });
                 conn.Open();
-                double size = Convert.ToDouble(SqlCmd.ExecuteScalar());
+                double count = Convert.ToDouble(SqlCmd.ExecuteScalar());
                 conn.Close();
                 // count(*) is at most 1 for a single object id, so any positive count means the
                 // user table exists.
-                if (size>0)
+                if (count>0)
                 {
                     return true;
                 }
@@ -1357,7 +1335,7 @@ namespace BRIVEVEL.MSSQL.Library
         /// <returns></returns>
         public static List<T> GetEntityFromDataTable<T>(string sql,string connString = "", bool throwExcption = false) where T : class
         {
-            List<T> ReList = new List<T>();
+            List<T> list = new List<T>();
             try
             {
                 var type = typeof(T);
@@ -1387,9 +1365,9 @@ namespace BRIVEVEL.MSSQL.Library
                         }
                     }
                     if (o != null)
-                        ReList.Add(o as T);
+                        list.Add(o as T);
                 }
-                return ReList;
+                return list;
             }
             catch (SqlException ex)
             {
@@ -1397,7 +1375,7 @@ namespace BRIVEVEL.MSSQL.Library
                 {
                     throw ex;
                 }
-                return ReList;
+                return list;
 
             }
             catch (Exception ex)
@@ -1406,7 +1384,7 @@ namespace BRIVEVEL.MSSQL.Library
                 {
                     throw ex;
                 }
-                return ReList;
+                return list;
             }
 
         }
@@ -1422,7 +1400,7 @@ namespace BRIVEVEL.MSSQL.Library
         /// <returns></returns>
         public static List<T> GetEntityFromDataTable<T>(string sql, List<SqlParameter> param, string connString = "", bool throwExcption = false) where T : class
         {
-            List<T> ReList = new List<T>();
+            List<T> list = new List<T>();
             try
             {
                 var type = typeof(T);
@@ -1449,9 +1427,9 @@ namespace BRIVEVEL.MSSQL.Library
                         }
                     }
                     if (o != null)
-                        ReList.Add(o as T);
+                        list.Add(o as T);
                 }
-                return ReList;
+                return list;
             }
             catch (SqlException ex)
             {
@@ -1459,7 +1437,7 @@ namespace BRIVEVEL.MSSQL.Library
                 {
                     throw ex;
                 }
-                return ReList;
+                return list;
 
             }
             catch (Exception ex)
@@ -1468,7 +1446,7 @@ namespace BRIVEVEL.MSSQL.Library
                 {
                     throw ex;
                 }
-                return ReList;
+                return list;
             }
 
         }

@@ -312,34 +312,34 @@ namespace BRIVEVEL.Utility.WinForm.Library
             diskName = diskName.ToUpper();
             if (!diskName.EndsWith(":"))
                 diskName += ":";
-            ManagementObjectSearcher symbolDevice =
+            ManagementObjectSearcher partitionsearcher =
         new ManagementObjectSearcher("SELECT * FROM Win32_LogicalDiskToPartition");
 
 
-            foreach (ManagementObject a in symbolDevice.Get())
+            foreach (ManagementObject a in partitionsearcher.Get())
             {
                 // Both properties are WMI object paths, e.g. Win32_LogicalDisk.DeviceID="C:". Only
                 // the quoted part is compared, so diskName must be normalised to the "C:" form
                 // first.
                 string deviceID = getValueInQuotes(a["Dependent"].ToString());
                 string antecedent = getValueInQuotes(a["Antecedent"].ToString());
-                string hardDisk = antecedent.Split(',')[0].Remove(0, 6).Trim();
+                string diskindex = antecedent.Split(',')[0].Remove(0, 6).Trim();
                 if (deviceID == diskName)
                 {
-                    ManagementObjectSearcher deviceDirve =
-                        new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive WHERE Index = " + hardDisk);
-                    foreach (ManagementObject b in deviceDirve.Get())
+                    ManagementObjectSearcher diskdrivesearcher =
+                        new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive WHERE Index = " + diskindex);
+                    foreach (ManagementObject b in diskdrivesearcher.Get())
                     {
                         // Only the disk drive holding the partition ("Disk #1" gives Index 1) is
                         // read here. The search stops after it.
-                        diskSN = parseSerialFromDeviceID2(b["PNPDeviceID"].ToString());
+                        diskSN = parseSerialFromDeviceID(b["PNPDeviceID"].ToString());
                         break;
                     }
-                    deviceDirve.Dispose();
+                    diskdrivesearcher.Dispose();
                     break;
                 }
             }
-            symbolDevice.Dispose();
+            partitionsearcher.Dispose();
             return diskSN;
         }
 
@@ -349,12 +349,9 @@ namespace BRIVEVEL.Utility.WinForm.Library
         /// </summary>
         private static string getValueInQuotes(string inValue)
         {
-            int indexOfQuote = 0;
-            int indexOfNextQuote = 0;
-            indexOfQuote = inValue.IndexOf("\"");
-            indexOfNextQuote = inValue.IndexOf("\"", indexOfQuote + 1);
-            string result = inValue.Substring(indexOfQuote + 1, indexOfNextQuote - indexOfQuote - 1);
-            return result;
+            int indexOfQuote = inValue.IndexOf("\"");
+            int indexOfNextQuote = inValue.IndexOf("\"", indexOfQuote + 1);
+            return inValue.Substring(indexOfQuote + 1, indexOfNextQuote - indexOfQuote - 1);
         }
 
         /// <summary>
@@ -362,18 +359,18 @@ namespace BRIVEVEL.Utility.WinForm.Library
         /// field, or the first field when there is no '&amp;'. For example, X\Y\4&amp;AB12&amp;0
         /// gives AB12, and X\Y\AB12 gives AB12.
         /// </summary>
-        private static String parseSerialFromDeviceID2(String deviceId)
+        private static String parseSerialFromDeviceID(String deviceId)
         {
-            String[] diskArr = deviceId.Split('\\');
-            String[] diskArr1 = diskArr[diskArr.Length - 1].Split('&');
+            String[] segments = deviceId.Split('\\');
+            String[] fields = segments[segments.Length - 1].Split('&');
             String serial;
             try
             {
-                serial = diskArr1[1];
+                serial = fields[1];
             }
             catch
             {
-                serial = diskArr1[0];
+                serial = fields[0];
             }
             return serial;
         }
