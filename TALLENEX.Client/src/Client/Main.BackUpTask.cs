@@ -346,9 +346,6 @@ namespace TALLENEX.Client
         /// </summary>
         private void gridList2_ItemClick(object sender, DSkinGridListMouseEventArgs e)
         {
-            if (e.CellIndex == 4)
-            {
-            }
         }
 
         /// <summary>
